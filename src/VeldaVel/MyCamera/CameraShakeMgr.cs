@@ -1,0 +1,75 @@
+using UnityEngine;
+using VeldaVel.Struct;
+using System.Collections.Generic;
+
+namespace VeldaVel.MyCamera
+{
+    public enum eCameraShakeType
+    {
+        Horizontal,
+        Vertical
+    }
+
+    public class CameraShakeMgr : Singleton<CameraShakeMgr>
+    {
+        /// <summary>
+        /// The main camera is captured once here, and every shake moves that transform.
+        /// </summary>
+        public CameraShakeMgr()
+        {
+            if (CameraMgr.It.GetMainCamera() == null)
+            {
+                return;
+            }
+
+            _camera = CameraMgr.It.GetMainCamera().transform;
+        }
+
+        public void LateUpdate()
+        {
+            if (_shakeInfos.Count == 0)
+            {
+                return;
+            }
+
+            bool bAllEnd = true;
+            // Finished shakes stop moving the camera. The list is only cleared once all of them
+            // have ended.
+            foreach (CameraShakeInfo si in _shakeInfos)
+            {
+                si.Update();
+                if (!si.IsEnd)
+                {
+                    bAllEnd = false;
+                }
+            }
+
+            if (bAllEnd)
+            {
+                _shakeInfos.Clear();
+            }
+        }
+
+        /// <summary>
+        /// 设置震动信息
+        /// </summary>
+        public void SetShakeInfo(float fLifeTime, float fAmpH, float fFreqH, float fPhaseH,
+            float fAmpV, float fFreqV, float fPhaseV)
+        {
+            // A new call replaces any running shakes. An axis is only shaken when its amplitude is
+            // positive.
+            _shakeInfos.Clear();
+            if (fAmpH > 0.0f)
+            {
+                _shakeInfos.Add(new CameraShakeInfo(_camera, fLifeTime, eCameraShakeType.Horizontal, fAmpH, fFreqH, fPhaseH));
+            }
+            if (fAmpV > 0.0f)
+            {
+                _shakeInfos.Add(new CameraShakeInfo(_camera, fLifeTime, eCameraShakeType.Vertical, fAmpV, fFreqV, fPhaseV));
+            }
+        }
+
+        private Transform _camera;
+        private List<CameraShakeInfo> _shakeInfos = new List<CameraShakeInfo>();
+    }
+}

@@ -1,0 +1,65 @@
+using UnityEngine;
+using VeldaVel.Manager;
+
+namespace VeldaVel.Sound
+{
+	public class SoundController
+	{
+		Transform _tran;
+
+		/// <summary>
+		/// Not used by the methods here.
+		/// </summary>
+		int _nLoopID = 1;
+
+		public SoundController()
+		{
+		}
+
+		public void Init( GameObject obj )
+		{
+			if ( obj != null )
+			{
+				_tran = obj.transform;
+			}
+			else
+			{
+				_tran = null;
+			}
+		}
+
+		// 播放一次性音效
+		// AB
+		public void ABPlayOnce( string soundName, float volume )
+		{
+			// The volume argument is ignored; sounds always play at volume 1.
+			AudioManager.It.ABPlayOnce( soundName, 1f, _tran );
+		}
+		
+		// 播放循环音效，返回值为那个id
+		// AB
+		public int ABPlayLoop( string soundName, float volume )
+		{
+			// Returns the id needed later to stop the loop with StopLoop.
+			return AudioManager.It.ABPlayLoop( soundName, 1f, _tran, true );
+		}
+		
+		// 播放一次性音效
+		public void PlayOnce( string soundName, float volume )
+		{
+			AudioManager.It.PlayOnce( soundName, 1f, _tran );
+		}
+		
+		// 播放循环音效，返回值为那个id
+		public int PlayLoop( string soundName, float volume )
+		{
+			return AudioManager.It.PlayLoop( soundName, 1f, _tran );
+		}
+		
+		// 停止播放循环音效
+		public void StopLoop( int nID )
+		{
+			AudioManager.It.StopLoop( nID );
+		}
+	}
+}
