@@ -6,7 +6,6 @@ using VeldaVel.Base.AI;
 using VeldaVel.Base.Effect;
 using VeldaVel.Base.Oper;
 using VeldaVel.Char;
-using VeldaVel.Event;
 using VeldaVel.Events;
 using VeldaVel.Manager;
 using VeldaVel.Skill;

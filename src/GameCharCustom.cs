@@ -2,7 +2,6 @@ using UnityEngine;
 using Game.CharState;
 using VeldaVel.Base.Effect;
 using VeldaVel.Base.Oper;
-using VeldaVel.Event;
 using VeldaVel.Events;
 using VeldaVel.Manager;
 using VeldaVel.Skill;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using VeldaVel.Base;
-using HR.Action;
 
 public class GlobalRoot
 {

@@ -23,6 +23,7 @@ namespace Avatar
         private string _strUrl;
         private AvatarPartDesc _desc;
         private APSPrefab _prefab = new APSPrefab();
+        private List<GameObject> _listSkins = new List<GameObject>();
 
         private bool _bLoaded = false;
         private int _iReqWaiting = 0;
@@ -37,6 +38,7 @@ namespace Avatar
             foreach (GameObject mesh in _prefab._listMeshs)
             {
                 GameObject meshGo = ((UnityEngine.Object)UnityEngine.Object.Instantiate(mesh)) as GameObject;
+                _listSkins.Add(meshGo);
 
                 l.Add((SkinnedMeshRenderer)meshGo.renderer);
 
@@ -158,13 +160,25 @@ namespace Avatar
         }
         public void OnAttached()
         {
-
+            // The skins are made, so the loaded mesh objects are no longer held.
+            _prefab._listMeshs.Clear();
         }
 
     
 
+        /// <summary>
+        /// Destroys the skins it made and its own material copies.
+        /// </summary>
         public void Destroy()
         {
+            foreach (GameObject skin in _listSkins)
+            {
+                UnityEngine.Object.Destroy(skin);
+            }
+            foreach (Material mat in _prefab._listMaterials)
+            {
+                UnityEngine.Object.Destroy(mat);
+            }
         }
     }
 }

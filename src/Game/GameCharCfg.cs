@@ -3,7 +3,6 @@ using System;
 using Game.CharState;
 using VeldaVel.Base.Effect;
 using VeldaVel.Base.Oper;
-using VeldaVel.Event;
 using VeldaVel.Events;
 using VeldaVel.Manager;
 using VeldaVel.Skill;

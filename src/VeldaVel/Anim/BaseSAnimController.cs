@@ -29,7 +29,7 @@ namespace VeldaVel.Anim
         //play anim by name
         public bool PlayAnim(string animName, bool bLoop = false)
         {
-            SAnimConfig cfg = Struct.Singleton<SAnimConfigFactory>.It.GetSAnim(animName);
+            SAnimConfig cfg = Struct.Singleton<SAnimConfigMgr>.It.GetAnimConfig(animName);
             if (cfg == null)
             {
                 return false;

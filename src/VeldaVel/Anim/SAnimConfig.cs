@@ -126,10 +126,23 @@ namespace VeldaVel.Anim
         {
         }
 
-        //get superanim from mgr
+        private Dictionary<string, SAnimConfig> _configs = new Dictionary<string, SAnimConfig>();
+
+        //get superanim from mgr: loaded once from Resources text, null when there is none
         public SAnimConfig GetAnimConfig(string strName)
         {
-            return null;
+            SAnimConfig cfg;
+            if (!_configs.TryGetValue(strName, out cfg))
+            {
+                TextAsset text = Resources.Load(strName, typeof(TextAsset)) as TextAsset;
+                if (text != null)
+                {
+                    cfg = new SAnimConfig();
+                    cfg.LoadFromString(text.text);
+                }
+                _configs[strName] = cfg;
+            }
+            return cfg;
         }
     }
 }

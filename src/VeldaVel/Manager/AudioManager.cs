@@ -431,7 +431,7 @@ namespace VeldaVel.Manager
 			string filePath = ResUtil.MakePath(soundName);
 			string fileName = ResUtil.GetNameFromPath(soundName);
 			BundleRes bundleRes = ResourcesMgr.It.FindBundleRes(
-				filePath, fileName) as BundleRes;
+				filePath, fileName, typeof(AudioClip)) as BundleRes;
 
 			SoundOnceObject sound = AllocOnceObject();
 

@@ -195,4 +195,84 @@ namespace VeldaVel.Manager
             return _params;
         }
     };
+    /// <summary>
+    /// Timers on game time (Time.time): a one-shot after delaySeconds, or recurring every
+    /// intervalSeconds when that is above zero. expire() fires the due ones, once a frame.
+    /// Nodes stay in a list ordered by their future time.
+    /// </summary>
+    public class TimerManager
+    {
+        private static TimerManager _instance;
+        private TimerNode head_;
+        private long nextID_ = 0;
+
+        public static TimerManager Instance
+        {
+            get
+            {
+                if (_instance == null)
+                    _instance = new TimerManager();
+                return _instance;
+            }
+        }
+
+        public TimerID addTimer(TimerHandler handler, float delaySeconds, float intervalSeconds = 0, params object[] args)
+        {
+            TimerID id = new TimerID(nextID_++);
+            TimerNode node = new TimerNode(handler, id, null, null, now() + secondsToTicks(delaySeconds), intervalSeconds);
+            node.SetParams(args);
+            insert(node);
+            return id;
+        }
+
+        public void expire()
+        {
+            long ticks = now();
+            TimerNodeDispatchInfo info = new TimerNodeDispatchInfo();
+            while (head_ != null && head_.future.Ticks <= ticks)
+            {
+                TimerNode node = head_;
+                head_ = node.Next;
+                if (head_ != null)
+                    head_.Prev = null;
+                node.Next = null;
+                node.dispatchInfo(ref info);
+                if (info.isRecurringTimer_)
+                {
+                    node.future = new DateTime(node.future.Ticks + secondsToTicks(node.interval));
+                    insert(node);
+                }
+                info.handler_(info.params_);
+            }
+        }
+
+        private void insert(TimerNode node)
+        {
+            TimerNode prev = null;
+            TimerNode cur = head_;
+            while (cur != null && cur.future <= node.future)
+            {
+                prev = cur;
+                cur = cur.Next;
+            }
+            node.Prev = prev;
+            node.Next = cur;
+            if (cur != null)
+                cur.Prev = node;
+            if (prev != null)
+                prev.Next = node;
+            else
+                head_ = node;
+        }
+
+        private static long now()
+        {
+            return secondsToTicks(UnityEngine.Time.time);
+        }
+
+        private static long secondsToTicks(float seconds)
+        {
+            return (long)((double)seconds * TimeSpan.TicksPerSecond);
+        }
+    };
 }

@@ -4,12 +4,6 @@ using System.Collections.Generic;
 
 namespace VeldaVel.MyCamera
 {
-    public enum eCameraShakeType
-    {
-        Horizontal,
-        Vertical
-    }
-
     public class CameraShakeMgr : Singleton<CameraShakeMgr>
     {
         /// <summary>

@@ -1,16 +1,10 @@
 using System.Collections.Generic;
 using UnityEngine;
-using VeldaVel.Config;
-using VeldaVel.Event;
 using VeldaVel.Struct;
 using VeldaVel.Scene;
-using VeldaVel.UI;
 using VeldaVel.Manager;
 using VeldaVel.MyCamera;
 using VeldaVel.Sound;
-using VeldaVel.Utility;
-using VeldaVel.Data;
-using VeldaVel.MessagePackage;
 using VeldaVel.Log;
 
 namespace VeldaVel.Res

@@ -3,7 +3,6 @@ using System.IO;
 using System.Text;
 using UnityEngine;
 using VeldaVel.AB;
-using VeldaVel.Common;
 using VeldaVel.Struct;
 
 namespace VeldaVel.Res

@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using VeldaVel.Log;
+using VeldaVel.Struct;
 
 namespace VeldaVel.Res
 {

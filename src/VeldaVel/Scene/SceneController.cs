@@ -4,10 +4,6 @@ using VeldaVel.Engine;
 using System.Collections.Generic;
 using VeldaVel.MyCamera;
 using VeldaVel.Skill;
-using VeldaVel.AI;
-using VeldaVel.Terrain;
-using VeldaVel.Resource;
-using VeldaVel.BuffState;
 using VeldaVel.Anim;
 
 namespace VeldaVel.Scene

@@ -1,7 +1,6 @@
 using UnityEngine;
 using VeldaVel.Base.Effect;
 using VeldaVel.Struct;
-using VeldaVel.Base.Music;
 
 namespace VeldaVel.Skill
 {

@@ -116,7 +116,7 @@ namespace VeldaVel.Util
             return GetVector3FromString( s, vDef );
         }
 
-        static public T GetAttribute<T>( XmlNode node, string name, T defValue )
+        static public T GetAttribute<T>( XmlNode node, string name, T defValue = default(T) )
         {
             // The cast throws if the node is not an element.
             XmlElement ele = (XmlElement)node;

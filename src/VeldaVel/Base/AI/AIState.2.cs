@@ -1,6 +1,3 @@
-using VeldaVel.Config;
-using VeldaVel.Data;
-using VeldaVel.Debug;
 
 namespace VeldaVel.Base.AI
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Game;
-using VeldaVel.SkillBase.Runtime;
 using VeldaVel.Skill;
 
 namespace VeldaVel.Base.AI

@@ -1,7 +1,5 @@
 using UnityEngine;
 using Game;
-using VeldaVel.SkillBase.Runtime;
-using Utils;
 using VeldaVel.Skill;
 using VeldaVel.Util;
 using VeldaVel.Base.Oper;

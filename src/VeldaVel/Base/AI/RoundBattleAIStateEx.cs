@@ -1,5 +1,4 @@
 using UnityEngine;
-using VeldaVel.SkillBase.Runtime;
 using VeldaVel.Skill;
 
 namespace VeldaVel.Base.AI

@@ -2,7 +2,6 @@ using UnityEngine;
 using VeldaVel;
 using VeldaVel.Res;
 using VeldaVel.Util;
-using VeldaVel.Config;
 
 
 namespace VeldaVel.Base.Effect

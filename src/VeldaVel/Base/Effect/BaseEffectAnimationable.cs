@@ -1,6 +1,5 @@
 using VeldaVel.Util;
 using UnityEngine;
-using VeldaVel.Config;
 using VeldaVel.Struct;
 using VeldaVel.Engine;
 

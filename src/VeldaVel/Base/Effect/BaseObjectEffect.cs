@@ -1,6 +1,5 @@
 using System;
 using VeldaVel;
-using VeldaVel.Config;
 using UnityEngine;
 using VeldaVel.Util;
 

@@ -1,0 +1,158 @@
+// Stand-in for the Unity engine: WWW reads local files and an AssetBundle reads its placeholder file; both finish on a later frame.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+    public sealed class WWW : YieldInstruction, IDisposable
+    {
+        readonly int frame = Time.frameCount;
+        readonly byte[] data;
+        readonly string failure;
+        AssetBundle bundle;
+
+        public WWW(string url)
+        {
+            this.url = url;
+            string path = Uri.UnescapeDataString(url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? url.Substring(7) : url);
+            if (File.Exists(path))
+            {
+                data = File.ReadAllBytes(path);
+            }
+            else
+            {
+                failure = "Couldn't open file " + path;
+            }
+        }
+
+        public string url { get; private set; }
+
+        public bool isDone
+        {
+            get { return Time.frameCount > frame; }
+        }
+
+        public float progress
+        {
+            get { return isDone ? 1f : 0f; }
+        }
+
+        public string error
+        {
+            get { return isDone ? failure : null; }
+        }
+
+        public byte[] bytes
+        {
+            get { return data ?? new byte[0]; }
+        }
+
+        public string text
+        {
+            get { return new TextAsset { data = bytes }.text; }
+        }
+
+        public AssetBundle assetBundle
+        {
+            get
+            {
+                if (bundle == null && data != null && url.EndsWith(".assetbundle", StringComparison.OrdinalIgnoreCase))
+                {
+                    bundle = new AssetBundle(text);
+                    bundle.name = Path.GetFileNameWithoutExtension(url);
+                }
+                return bundle;
+            }
+        }
+
+        public void Dispose()
+        {
+        }
+
+        internal override bool KeepWaiting()
+        {
+            return !isDone;
+        }
+    }
+
+    public sealed class AssetBundle : Object
+    {
+        readonly Dictionary<string, List<Type>> entries = new Dictionary<string, List<Type>>(StringComparer.OrdinalIgnoreCase);
+        readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+
+        internal AssetBundle(string text)
+        {
+            foreach (string line in text.Split('\n'))
+            {
+                int eq = line.IndexOf('=');
+                string key = (eq < 0 ? line : line.Substring(0, eq)).Trim();
+                if (key.Length > 0)
+                {
+                    entries[key] = AssetMaker.Types(eq < 0 ? new string[0] : line.Substring(eq + 1).Split(','), key);
+                }
+            }
+        }
+
+        public bool Contains(string name)
+        {
+            return !destroyed && name != null && entries.ContainsKey(name);
+        }
+
+        public Object Load(string name)
+        {
+            return Load(name, typeof(Object));
+        }
+
+        public Object Load(string name, Type type)
+        {
+            type = type ?? typeof(Object);
+            if (!Contains(name))
+            {
+                return null;
+            }
+            string key = name + "|" + type.FullName;
+            Object o;
+            if (!loaded.TryGetValue(key, out o) || o == null)
+            {
+                loaded[key] = o = AssetMaker.Blank(name, type, entries[name]);
+            }
+            return o;
+        }
+
+        public AssetBundleRequest LoadAsync(string name, Type type)
+        {
+            return new AssetBundleRequest(Load(name, type));
+        }
+
+        public void Unload(bool unloadAllLoadedObjects)
+        {
+            if (unloadAllLoadedObjects)
+            {
+                foreach (Object o in loaded.Values)
+                {
+                    DestroyNow(o);
+                }
+            }
+            loaded.Clear();
+            DestroyNow(this);
+        }
+    }
+
+    public sealed class AssetBundleRequest : AsyncOperation
+    {
+        readonly int frame = Time.frameCount;
+
+        internal AssetBundleRequest(Object asset)
+        {
+            this.asset = asset;
+        }
+
+        public Object asset { get; private set; }
+
+        public override bool isDone
+        {
+            get { return Time.frameCount > frame; }
+        }
+    }
+}
