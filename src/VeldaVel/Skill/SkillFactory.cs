@@ -7,7 +7,7 @@ using UnityEngine;
 
 namespace VeldaVel.Skill
 {
-    public class SkillFactory
+    public class SkillFactory : ISkillFactory
     {
         private static SkillFactory _instance;
 
