@@ -15,6 +15,8 @@ namespace VeldaVel.Anim
         private AnimationState _lastState = null;
         private float _fFadeoutLife = 0.0f;
         private AnimationState _curState = null;
+        private AnimationState _freezeState = null;
+        private float _fFreezeSpeed = 1.0f;
         public NormalAnimController()
         {
         }
@@ -145,10 +147,24 @@ namespace VeldaVel.Anim
         /// </summary>
         public void OnStartFreeze()
         {
+            if (_curState == null || _freezeState != null)
+            {
+                return;
+            }
+            // The clip holds its pose at speed 0 until OnStopFreeze gives its speed back.
+            _freezeState = _curState;
+            _fFreezeSpeed = _freezeState.speed;
+            _freezeState.speed = 0.0f;
         }
 
         public void OnStopFreeze()
         {
+            if (_freezeState == null)
+            {
+                return;
+            }
+            _freezeState.speed = _fFreezeSpeed;
+            _freezeState = null;
         }
 
         /// <summary>

@@ -23,14 +23,22 @@ namespace VeldaVel.Anim
 
             _handle.RegisterHandler("sendmessage", new TEventHandlerDelegate(OnEvent_ObjectSendMessage));//發送消息
             _handle.RegisterHandler("ssendmessage", new TEventHandlerDelegate(OnEvent_SceneObjSendMessage));//調用場景物件消息
+
+            _handle.RegisterHandler("cpcameralookat", new TEventHandlerDelegate(OnEvent_CPCameraLookAt));
+            _handle.RegisterHandler("startcoolpose", new TEventHandlerDelegate(OnEvent_StartCoolPose));
+            _handle.RegisterHandler("closecoolpose", new TEventHandlerDelegate(OnEvent_CloseCoolPose));
+            _handle.RegisterHandler("coolposeenlarge", new TEventHandlerDelegate(OnEvent_CoolPoseEnlarge));
+            _handle.RegisterHandler("coolposeborder", new TEventHandlerDelegate(OnEvent_CoolPoseBorder));
+            _handle.RegisterHandler("cpaddchar", new TEventHandlerDelegate(OnEvent_CPAddChar));
+            _handle.RegisterHandler("cpremovechar", new TEventHandlerDelegate(OnEvent_CPRemoveChar));
         }
 
         /// <summary>
-        /// Does nothing: outside registration is not accepted, and the handler set is fixed in the
-        /// constructor.
+        /// Adds or replaces the handler of an event name, beside those set in the constructor.
         /// </summary>
         public void RegisterHandler(string name, TEventHandlerDelegate handle)
         {
+            _handle.RegisterHandler(name, handle);
         }
 
         public void Clear()
@@ -73,8 +81,8 @@ namespace VeldaVel.Anim
             con.Char_PlayEffect(canim.effect, canim.bone);
         }
         /// <summary>
-        /// This and the cool-pose handlers below are not registered in the constructor, so their
-        /// events only run if SceneEventHandler handles those names.
+        /// This and the cool-pose handlers below act on the anim's own character, ahead of
+        /// SceneEventHandler's versions of the same names.
         /// </summary>
         private void OnEvent_CPCameraLookAt(ITEvent eve, object arg)
         {

@@ -49,6 +49,7 @@ namespace VeldaVel.Scene
 
         public void RegisterHandler( string name, TEventHandlerDelegate handle )
         {
+            _handle.RegisterHandler( name, handle );
         }
 
         public void Clear()
