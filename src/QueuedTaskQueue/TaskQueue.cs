@@ -16,6 +16,15 @@ namespace QueuedTaskQueue
         }
         public void AddTask(ITask task)
         {
+            string name = task.GetName();
+            if (!string.IsNullOrEmpty(name))
+            {
+                foreach (ITask queued in _listTasks)
+                {
+                    if (queued.GetName() == name)
+                        return;
+                }
+            }
             _listTasks.Add(task);
         }
         public void Update()

@@ -90,6 +90,21 @@ namespace VeldaVel.Log
 		{
 			lock (m_queuedLogs)
 			{
+				foreach (LogEntry entry in m_queuedLogs)
+				{
+					switch (entry.Level)
+					{
+						case LogLevel.Error:
+							UnityEngine.Debug.LogError(entry.Message);
+							break;
+						case LogLevel.Warning:
+							UnityEngine.Debug.LogWarning(entry.Message);
+							break;
+						default:
+							UnityEngine.Debug.Log(entry.Message);
+							break;
+					}
+				}
 				m_queuedLogs.Clear();
 			}
 		}

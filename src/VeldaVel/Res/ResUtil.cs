@@ -66,8 +66,8 @@ namespace VeldaVel.Res
                     }
                     else
                     {
-                        // Split on every '=', so "a=b=c" keeps only "b" as the value.
-                        string[] parts = line.Split(new char[] { '=' });
+                        // Split at the first '=' only, so "a=b=c" keeps "b=c" as the value.
+                        string[] parts = line.Split(new char[] { '=' }, 2);
     					string subKey = parts[0].Trim();
     					string val = parts[1].Trim();
     					// One pair of surrounding quotes is stripped; a lone '"' is kept because
@@ -188,9 +188,8 @@ namespace VeldaVel.Res
                     }
                     else
                     {
-                        string[] parts = line.Split(new char[] { '=' });
-                        // Always true here, since the line holds an '='; text after a second '='
-                        // is dropped.
+                        // Split at the first '=' only, so a value holding '=' reads whole.
+                        string[] parts = line.Split(new char[] { '=' }, 2);
                         if (parts.Length >= 2)
                         {
     					    string subKey = parts[0].Trim();
