@@ -12,6 +12,8 @@ public class AppComponent : MonoBehaviour
 	{
 		gm = GameObject.Find("Anchor");
 		Time.timeScale = 1f;
+		StateManager.Instance.setup(gm, new GameStateCreator());
+		StateManager.Instance.SetState(BattleStateView.TYPE);
 	}
 
 	private void FixedUpdate()

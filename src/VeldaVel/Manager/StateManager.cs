@@ -138,7 +138,7 @@ namespace VeldaVel.Manager
                 {
                     // First state: enter runs here with a null previous view, because
                     // addNextToStage only calls enter when there is a current view.
-                    next.enter(current, root);
+                    next.enter(current, _data);
                     addNextToStage();
 
                 }
@@ -159,7 +159,7 @@ namespace VeldaVel.Manager
                     // If leaving throws, enter is skipped for this switch, but the switch still
                     // completes below.
                     current.leaving(next);
-                    next.enter(current, root);
+                    next.enter(current, _data);
                 }
                 catch (System.Exception ex)
                 {

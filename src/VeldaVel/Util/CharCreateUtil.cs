@@ -80,6 +80,8 @@ namespace VeldaVel.Util
 			}
 
 			GameChar c = go.GetComponent<GameChar>() ;
+			c.Init();
+			GameCharCustom.GameChar_InitCoreControl( t, c );
 
 			return go.transform;
 		}

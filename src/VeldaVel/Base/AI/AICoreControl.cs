@@ -28,12 +28,19 @@ namespace VeldaVel.Base.AI
     {
         private GameChar m_charOwner;
         private MoveController m_ctrlMove;
+        private BaseSpeciality m_speciality;
 
         public RoleCoreControl() { }
         public override void Init(GameChar charIn , AIState.enumAIState stateIdle)
         {
             m_charOwner = charIn;
             m_ctrlMove = charIn.GetMoveCtrl();
+            m_speciality = new BaseSpeciality();
+        }
+
+        public override BaseSpeciality GetSpeciality()
+        {
+            return m_speciality;
         }
 
         public override void ReqMoveTo(Vector3 vTar) { 
