@@ -163,7 +163,7 @@ namespace VeldaVel
 
 			// This drops any earlier link along with its queued and unread data.
 			Close();
-			if( strIP.Length <= 0 || strIP.Length <= 0 || nPort <= 0 )
+			if( strIP.Length <= 0 || strPolicyServerIP.Length <= 0 || nPort <= 0 )
 			{
 				return false;
 			}
@@ -398,6 +398,9 @@ namespace VeldaVel
             if( Filter != null )
     	        Filter.onSend( byData );
 
+            // The stream cipher runs last, in send order, as the receive path decodes each read first.
+            EnCode( byData, (uint)byData.Length );
+
             // Only one BeginSend is outstanding at a time. Later packets queue and go out in order
             // from the send callback.
             if( m_bSending )
@@ -577,9 +580,9 @@ namespace VeldaVel
 			// The length from GetML counts the header too, since the copy starts at offset 0. If
 			// it returns 10, the first 10 buffered bytes, header included, become one message.
 			uint msgLen = m_protocolProvider.GetML( m_ltReadBuffer.ToArray() );
-			// A length above MSG_MAX_LENGTH (4,194,304 bytes) returns false, and the receive
-			// callback then closes the connection.
-			if( msgLen > MSG_MAX_LENGTH )
+			// A length above MSG_MAX_LENGTH (4,194,304 bytes) or shorter than the length field
+			// returns false, and the receive callback then closes the connection.
+			if( msgLen > MSG_MAX_LENGTH || msgLen < m_protocolProvider.GetMLSize() )
 			{
 				Log( "MakeMsg error: MsgLen=" + msgLen );
 				Debug.LogWarning( "MakeMsg error: MsgLen=" + msgLen );

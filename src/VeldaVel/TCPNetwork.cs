@@ -15,10 +15,12 @@ namespace VeldaVel
 		private INetworkEventHandler m_eventHandler;   ///<事件回调
 		private ClientSocket m_socket;             ///<时时连接
 		private int _connectSerial;
+		private byte[] m_key;
 		public TcpNetwork(IProtocolProvider pp, INetworkEventHandler eh = null, byte[] key =null)
 		{
 			m_protocolProvider = pp;
 			m_eventHandler = eh;
+			m_key = key;
 			_connectSerial = 0;
 		}
 		
@@ -31,8 +33,8 @@ namespace VeldaVel
 				return;
 			}
 			
-			// No socket exists before Connect. Connect builds a new socket, so the filter must be
-			// set again after each Connect.
+			// The key is kept: Connect builds a new socket and sets a fresh filter from it each time.
+			m_key = key;
 			if (m_socket ==null)
 			{
 				return ;
@@ -114,6 +116,7 @@ namespace VeldaVel
 			// Incremented even when the connection attempt fails.
 			++_connectSerial;
 			m_socket = new ClientSocket(m_protocolProvider, m_eventHandler, null);
+			InitPacketFilter(m_key);
 			return m_socket.Connect(strIP, nPort, strPolicyServerIP, nPolicyServerPort);
 		}
 		
