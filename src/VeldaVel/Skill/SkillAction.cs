@@ -179,7 +179,7 @@ namespace VeldaVel.Skill
             Vector3 vOffset = CaluHitCenter(skill.GetChar().transform);
 
             // Only targets that pass the enemy comparer are returned; none means no effects.
-            GameChar[] arr = CharacterManager.Instance.SearchTargets(skill.GetChar(), vOffset, 3.0f, 1.0f, CharacterManager.FindEnemyComparer);
+            GameChar[] arr = CharacterManager.Instance.SearchTargets_InFan(skill.GetChar(), vOffset, m_fRadius, 1.0f, m_fAngel, CharacterManager.FindEnemyComparer);
             if (arr.Length == 0)
                 return;
 
@@ -305,6 +305,12 @@ namespace VeldaVel.Skill
 
         public SkillAction_LoopHit()
         { }
+
+        public override void spoInit()
+        {
+            m_fIntervalPast = 0f;
+            base.spoInit();
+        }
 
         /// <summary>
         /// Hits once at start, then once per interval while the duration lasts.

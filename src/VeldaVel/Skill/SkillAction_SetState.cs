@@ -17,6 +17,12 @@ namespace VeldaVel.Skill
         {
         }
 
+        public override void spoInit()
+        {
+            m_listStates.Clear();
+            base.spoInit();
+        }
+
         public override void Start( Skill skill )
         {
             GameChar owner = skill.GetChar();

@@ -69,6 +69,7 @@ namespace VeldaVel.Skill
 
         public void StartSkill(int iSkillID)
         {
+            StartSkillEx(iSkillID);
         }
 
         public void OnDead()
