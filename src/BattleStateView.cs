@@ -25,7 +25,7 @@ public class BattleStateView : BaseStateView
 
 	public override void enter(BaseStateView prev, object data)
 	{
-		SkillController.SetSkillFactory(new SkillFactory());
+		SkillController.SetSkillFactory(SkillFactory.Instance);
 		Singleton<CameraMgr>.It.SetSystemCamera("main", Camera.main);
 		RoundAICoreControl.InitAQ();
 
