@@ -4,15 +4,13 @@ using System.Collections.Generic;
 namespace VeldaVel.Res
 {
 	/// <summary>
-	/// A named group of cached resources. It keeps its expired resources while it holds no more
-	/// than nKeep of them; Update, run just before each expiry sweep, decides.
+	/// A named group of cached resources; it lets its expired resources be freed.
 	/// </summary>
 	public class ResCategory
 	{
-		public ResCategory(string name, int nKeep)
+		public ResCategory(string name)
 		{
 			_name = name;
-			_nKeep = nKeep;
 		}
 
 		public string Name { get { return _name; } }
@@ -29,12 +27,7 @@ namespace VeldaVel.Res
 
 		public bool IsNeedRemoveExpired()
 		{
-			return _bNeedRemoveExpired;
-		}
-
-		public void Update()
-		{
-			_bNeedRemoveExpired = _listRes.Count > _nKeep;
+			return true;
 		}
 
 		/// <summary>
@@ -60,8 +53,6 @@ namespace VeldaVel.Res
 		}
 
 		private string _name;
-		private int _nKeep;
-		private bool _bNeedRemoveExpired = true;
 		private List<BaseRes> _listRes = new List<BaseRes>();
 	}
 }

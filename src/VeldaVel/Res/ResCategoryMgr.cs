@@ -3,26 +3,24 @@ using VeldaVel.Struct;
 namespace VeldaVel.Res
 {
 	/// <summary>
-	/// The resource categories. Effects and sounds keep up to 30 expired resources cached for
-	/// reuse; scenes and others (dependencies, music) free theirs at once.
+	/// The resource categories: effects, sounds, scenes and others (dependencies, music).
 	/// </summary>
 	public class ResCategoryMgr : Singleton<ResCategoryMgr>
 	{
-		public ResCategory effect = new ResCategory("effect", 30);
-		public ResCategory sound = new ResCategory("sound", 30);
-		public ResCategory scene = new ResCategory("scene", 0);
-		public ResCategory other = new ResCategory("other", 0);
+		public ResCategory effect = new ResCategory("effect");
+		public ResCategory sound = new ResCategory("sound");
+		public ResCategory scene = new ResCategory("scene");
+		public ResCategory other = new ResCategory("other");
 
 		public ResCategoryMgr()
 		{
 		}
 
+		/// <summary>
+		/// Run before each expiry sweep; the categories keep nothing that needs refreshing.
+		/// </summary>
 		public void Update()
 		{
-			effect.Update();
-			sound.Update();
-			scene.Update();
-			other.Update();
 		}
 	}
 }
