@@ -94,6 +94,17 @@ namespace UnityEngine
             }
         }
 
+        public static AssetBundle CreateFromFile(string path)
+        {
+            if (!File.Exists(path))
+            {
+                return null;
+            }
+            AssetBundle b = new AssetBundle(new TextAsset { data = File.ReadAllBytes(path) }.text);
+            b.name = Path.GetFileNameWithoutExtension(path);
+            return b;
+        }
+
         public bool Contains(string name)
         {
             return !destroyed && name != null && entries.ContainsKey(name);

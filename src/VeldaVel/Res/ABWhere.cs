@@ -16,6 +16,7 @@ namespace VeldaVel.Res
 
         public ABWhere()
         {
+            LoadFromFile();
         }
 
         private string GetFilePath()

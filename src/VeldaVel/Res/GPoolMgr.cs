@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using VeldaVel.Manager;
 
 namespace VeldaVel.Res
 {
@@ -104,13 +105,34 @@ namespace VeldaVel.Res
             return pool.Instantiate();
         }
 
+        /// <summary>
+        /// Hands notify a clone of the prefab named name in the bundle at path, never inside this
+        /// call. The first request makes the pool and loads the prefab; requests made while it
+        /// loads wait for it, and a prefab that failed to load gives null.
+        /// </summary>
         public void InstantiateStreamingRes(string path, string name, ResNotify notify, int nInitSize)
         {
+            Object ret;
+            if (TryPoolInstantiate(path, out ret))
+            {
+                BaseRes res = ResourcesMgr.It.FindBundleRes(path, name, typeof(GameObject));
+                if (ret == null && res != null && !res.IsLoadOver())
+                {
+                    FindPool(path).AddPendingNotify(notify);
+                    return;
+                }
+                TimerManager.Instance.addTimer(OnDelayNotify, 0, 0, notify, ret);
+                return;
+            }
+            GameObjectPool pool = CreatePool(path);
+            pool.SetInitSize(nInitSize);
+            pool.AddPendingNotify(notify);
+            LoadBundleRes(path, 0, name, false, new PoolResNotify(pool));
         }
 
         private BaseRes LoadBundleRes(string url, int nVersion, string name, bool bLocal, ResNotify notify)
         {
-            return null;
+            return ResourcesMgr.It.LoadStreamingRes(url, name, notify, typeof(GameObject));
         }
 
         /// <summary>

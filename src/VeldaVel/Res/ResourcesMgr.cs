@@ -34,6 +34,8 @@ namespace VeldaVel.Res
 			_instance = this;
 			InitAllPath();
 			_iResFreed = 0;
+			// What each bundle asset depends on, read once the data path is known.
+			SAssetBundleMgr.It.LoadDependFile(GetFullNameInExternPath("depend.json"));
 		}
 
 		static public ResourcesMgr It{
@@ -465,8 +467,24 @@ namespace VeldaVel.Res
 
 		#region Dynamic Load Bundle
 
+		/// <summary>
+		/// Loads the asset at once from the bundle file at url (a disk path) and caches it like a
+		/// local resource; null when the file or the asset is missing.
+		/// </summary>
 		public UnityEngine.Object DLoadBundleRes(string url, string name, eResLifeType life= eResLifeType.lifetype_delay){
-			return null;
+			string key = BuildBundleString(url,name,null);
+			LocalRes res = FindRes(key) as LocalRes;
+			if(res == null){
+				res = new LocalRes();
+				UnityEngine.AssetBundle ab = UnityEngine.AssetBundle.CreateFromFile(url);
+				if(ab != null){
+					res.Init(ab.Load(name));
+					ab.Unload(false);
+				}
+				AddRes(key,res);
+			}
+			res.ChangeResLife(life);
+			return res.GetObject();
 		}
 		
 		#endregion

@@ -44,7 +44,11 @@ namespace VeldaVel.Res
 			Log.Log.Asset.Print("Load Res:{0} no depends" , path);
 			string name = GetNameFromPath(path);
 			path = Singleton<SAssetBundleMgr>.It.MakePath(path);
-			return new SResProxy_Res( category.LoadStreamingRes(path, name, notify ,type,eResLifeType.lifetype_delay) );
+			BaseRes res = category.LoadStreamingRes(path, name, notify ,type,eResLifeType.lifetype_delay);
+			// A load that cannot start never notifies: tell the caller now that nothing came.
+			if(res == null && notify != null)
+				notify.OnResNotify(null);
+			return new SResProxy_Res(res);
 		}
 
 		/// <summary>
@@ -73,7 +77,6 @@ namespace VeldaVel.Res
 			SAssetBundleLoadReq req = new SAssetBundleLoadReq();
 			req.LoadRes(category ,path ,notify ,type);
 			_reqs.Add(req);
-			// The returned proxy ignores Lock, so callers cannot lock this request through it.
 			return new SResProxy_SAsset(req);
 		}
 

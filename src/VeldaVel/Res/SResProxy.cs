@@ -3,17 +3,18 @@ namespace VeldaVel.Res
 	public class SResProxy_Res : ISResProxy{
 		BaseRes _res;
 		public SResProxy_Res(BaseRes res){_res = res;}
-		public void Lock(){ _res.Lock();}
-		public void Unlock(){_res.Unlock();}
+		// A load that could not start gave no resource: there is nothing to lock.
+		public void Lock(){ if(_res != null) _res.Lock();}
+		public void Unlock(){ if(_res != null) _res.Unlock();}
 	}
 
 	/// <summary>
-	/// Lock and Unlock do nothing, so dependency locks taken through this proxy have no effect.
+	/// Locks the request's main resource, now or once it has been asked for.
 	/// </summary>
 	public class SResProxy_SAsset : ISResProxy{
 		SAssetBundleLoadReq _res;
 		public SResProxy_SAsset(SAssetBundleLoadReq res){_res = res;}
-		public void Lock(){}
-		public void Unlock(){}
+		public void Lock(){ _res.Lock();}
+		public void Unlock(){ _res.Unlock();}
 	}
 }
