@@ -19,6 +19,16 @@ namespace VeldaVel.MyCamera
 
 		public CameraMgr()
 		{
+			// Mode prototypes go in first, since a camera only gets the modes registered before it.
+			Register(new CameraModeNormal());
+			Register(new CameraModeFixed());
+			Register(new CameraModeLookAt());
+			Register(new CameraModeAlign());
+			Register(new CameraModeAMoveTo());
+			Register(new CameraModeMoveTo());
+			Register(new CameraModeRotateTo());
+			Register(new CameraModeRotate());
+			Register(new CameraModeSpaceLookAt());
 		}
 
 		public void Register( BaseCameraMode mode )

@@ -90,8 +90,9 @@ namespace VeldaVel.MyCamera
 				return ;
 			}
 
-			// Snaps to the target when this step would overshoot it.
-			if (dist >= f) {
+			// Snaps to the target when this step would overshoot it, or when the slowdown has used
+			// up the speed.
+			if (dist >= f || dist <= 0) {
 				cam.transform.position = _vTarget;
 			} else {
 				CameraImpl.SetCameraPosition(cam, cam.transform.position + diff / f * dist);

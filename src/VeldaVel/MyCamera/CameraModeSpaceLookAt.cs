@@ -50,7 +50,7 @@ namespace VeldaVel.MyCamera
 
         public override void Start()
         {
-
+            LookAt();
         }
 
         public override void End()
@@ -60,7 +60,7 @@ namespace VeldaVel.MyCamera
 
         public override void Update()
         {
-
+            LookAt();
         }
 
         public Transform _space;

@@ -39,7 +39,7 @@ namespace VeldaVel.MyCamera
                     {
                         ttl = 0.0f;
                     }
-                    _vOffset = norADir * (-Mathf.Sin(PI2 * (dt * _fFreq)) + _fPhase) * _fAmp * ttl;
+                    _vOffset = norADir * -Mathf.Sin(PI2 * (dt * _fFreq) + _fPhase) * _fAmp * ttl;
                     newPos += _vOffset;
                     _transform.position = newPos;
                 }

@@ -6,17 +6,8 @@ namespace VeldaVel.MyCamera
 {
     public class CameraShakeMgr : Singleton<CameraShakeMgr>
     {
-        /// <summary>
-        /// The main camera is captured once here, and every shake moves that transform.
-        /// </summary>
         public CameraShakeMgr()
         {
-            if (CameraMgr.It.GetMainCamera() == null)
-            {
-                return;
-            }
-
-            _camera = CameraMgr.It.GetMainCamera().transform;
         }
 
         public void LateUpdate()
@@ -51,8 +42,9 @@ namespace VeldaVel.MyCamera
             float fAmpV, float fFreqV, float fPhaseV)
         {
             // A new call replaces any running shakes. An axis is only shaken when its amplitude is
-            // positive.
+            // positive. The shake moves the main camera of the moment.
             _shakeInfos.Clear();
+            _camera = CameraMgr.It.GetMainCamera().transform;
             if (fAmpH > 0.0f)
             {
                 _shakeInfos.Add(new CameraShakeInfo(_camera, fLifeTime, eCameraShakeType.Horizontal, fAmpH, fFreqH, fPhaseH));

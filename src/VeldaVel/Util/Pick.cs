@@ -64,8 +64,8 @@ namespace VeldaVel.Util
 				}
 				return rayHit.point;
 			}
-			// The source is returned when nothing blocks the segment.
-			return vSrc;
+			// The far end is returned when nothing blocks the segment.
+			return vDst;
 		}
 	}
 }

@@ -801,7 +801,7 @@ namespace VeldaVel.Base.Effect
 		}
 		
 		/// <summary>
-		/// This path checks neither _bEnabled nor the layer mode. The height is fixed at 0.8.
+		/// This path checks neither _bEnabled nor the layer mode. The height defaults to 0.8.
 		/// </summary>
 		public FlyCurveEffect CreateFlyCurveEffect(string strName, float fSpeed)
 		{
@@ -845,10 +845,6 @@ namespace VeldaVel.Base.Effect
 			return flyEffect;
 		}
 		
-		/// <summary>
-		/// The fHeight parameter is ignored; CreateFlyCurveEffect has already set the height to
-		/// 0.8.
-		/// </summary>
 		public BaseFlyEffect PlayCurveFlyEffect(string strName, Vector3 vStart, Vector3 vTarget, float fSpeed, float fHeight)
 		{
 			if (string.IsNullOrEmpty(strName))
@@ -860,6 +856,7 @@ namespace VeldaVel.Base.Effect
 			{
 				return null;
 			}
+			flyEffect.m_fHeight = fHeight;
 			NormalPosProvider posProvider = new NormalPosProvider();
 			posProvider.vPos = vStart;
 			flyEffect.from = posProvider;

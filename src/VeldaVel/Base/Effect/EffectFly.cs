@@ -134,7 +134,7 @@ namespace VeldaVel.Base.Effect
             Vector3 orient = newPos - _lastPos;
             _lastPos = newPos;
 
-            if (_lastPos.sqrMagnitude > 0)
+            if (orient.sqrMagnitude > 0)
             {
                 orient.Normalize();
                 effect.rotation = Quaternion.LookRotation(orient);
@@ -339,7 +339,7 @@ namespace VeldaVel.Base.Effect
             Vector3 orient = vFinalPos - _lastPos;
             _lastPos = vFinalPos;
 
-            if (_lastPos.sqrMagnitude > 0)
+            if (orient.sqrMagnitude > 0)
             {
                 orient.Normalize();
                 effect.rotation = Quaternion.LookRotation(orient);
@@ -470,7 +470,7 @@ namespace VeldaVel.Base.Effect
             Vector3 orient = vFinalPos - _lastPos;
             _lastPos = vFinalPos;
 
-            if (_lastPos.sqrMagnitude > 0)
+            if (orient.sqrMagnitude > 0)
             {
                 orient.Normalize();
                 effect.rotation = Quaternion.LookRotation(orient);

@@ -25,8 +25,8 @@ namespace VeldaVel.Base.Effect
         private float m_fDownGravity;
 
         /// <summary>
-        /// Computes the whole curve once, from the start position at bind time to m_vTarget. Later
-        /// moves of the target do not reshape the curve.
+        /// Computes the whole curve once, from the start position at bind time to the fly target's
+        /// position then. Later moves of the target do not reshape the curve.
         /// </summary>
         public override void Bind()
         {
@@ -37,6 +37,7 @@ namespace VeldaVel.Base.Effect
 
             //计算抛物线数据
             Vector3 vStart = from.GetPos();
+            m_vTarget = GetFlyTarget();
             // The apex sits m_fHeight above the target's y and is clamped to at least 0.
             float fHei = m_fHeight + m_vTarget.y;
             if (fHei < 0.0f)
@@ -53,9 +54,9 @@ namespace VeldaVel.Base.Effect
             float fRide = 0.6f;
             m_fTimeReachHighest = fTime * fRide;
             // Rising and falling use separate accelerations, so each half of the arc fits its own
-            // share of the flight time.
-            m_fUpGravity = (m_vTarget.y - vStart.y + m_fHeight) / (m_fTimeReachHighest * m_fTimeReachHighest);
-            m_fDownGravity = m_fHeight / ((fTime * (1.0f - fRide)) * (fTime * (1.0f - fRide)));
+            // share of the flight time (h = g t^2 / 2).
+            m_fUpGravity = 2.0f * (m_vTarget.y - vStart.y + m_fHeight) / (m_fTimeReachHighest * m_fTimeReachHighest);
+            m_fDownGravity = 2.0f * m_fHeight / ((fTime * (1.0f - fRide)) * (fTime * (1.0f - fRide)));
 
             m_fLastTime = Time.time;
             m_fTimePast = 0.0f;

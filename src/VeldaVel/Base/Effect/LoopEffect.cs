@@ -59,9 +59,9 @@ namespace VeldaVel.Base.Effect
 
         bool CanDelayEnd()
         {
-            // A delayed ending needs an Animation component that has an "end" clip; otherwise the
-            // effect ends at once.
-            return m_animation != null && m_animation.GetClip(strAnimEnd) != null;
+            // An effect not loaded yet ends at once. Without an Animation the end stage lasts a
+            // fixed time while the particles die out; with one it needs an "end" clip.
+            return m_effect != null && (m_animation == null || m_animation.GetClip(strAnimEnd) != null);
         }
         /// <summary>
         /// 收尾循环特效，播放一定时间后再移除
