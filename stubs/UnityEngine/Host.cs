@@ -51,14 +51,14 @@ namespace UnityEngine
             {
                 foreach (GameObject g in objects.ToArray())
                 {
-                    if (!g.destroyed && g.transform.parentT == null)
+                    // Assets (prefab and bundle templates) outlive the scene, as in the engine.
+                    if (!g.destroyed && g.transform.parentT == null && !g.isTemplate)
                     {
                         Object.DestroyNow(g);
                     }
                 }
                 objects.RemoveAll(g => g.destroyed);
             }
-            objects.Clear();
             driven.Clear();
             routines.Clear();
             doomed.Clear();
