@@ -63,7 +63,6 @@ namespace UnityEngine
             routines.Clear();
             doomed.Clear();
             now = 0;
-            frameCount = 0;
             timeScale = 1f;
         }
 

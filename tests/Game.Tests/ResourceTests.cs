@@ -28,7 +28,7 @@ namespace Game.Tests
 			public override void Execute()
 			{
 				runs++;
-				Thread.Sleep(3);
+				Thread.Sleep(20);
 			}
 
 			public override bool IsOver()
