@@ -1,4 +1,5 @@
 // Stand-in for the Unity engine: WWW reads local files and an AssetBundle reads its placeholder file; both finish on a later frame.
+// Placeholder lines: `name`, `name = Component, Component`, `name = Type {json fields}`, `name/child/... = Component`.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -80,6 +81,10 @@ namespace UnityEngine
     {
         readonly Dictionary<string, List<Type>> entries = new Dictionary<string, List<Type>>(StringComparer.OrdinalIgnoreCase);
         readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+        // "asset/child/grandchild = Component" lines: nodes under a GameObject asset.
+        readonly List<KeyValuePair<string, List<Type>>> nodes = new List<KeyValuePair<string, List<Type>>>();
+        // "asset = Type {json}": the serialized field values of a non-component asset.
+        readonly Dictionary<string, string> fields = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
         internal AssetBundle(string text)
         {
@@ -87,9 +92,20 @@ namespace UnityEngine
             {
                 int eq = line.IndexOf('=');
                 string key = (eq < 0 ? line : line.Substring(0, eq)).Trim();
-                if (key.Length > 0)
+                string value = eq < 0 ? "" : line.Substring(eq + 1);
+                int brace = value.IndexOf('{');
+                if (brace >= 0)
                 {
-                    entries[key] = AssetMaker.Types(eq < 0 ? new string[0] : line.Substring(eq + 1).Split(','), key);
+                    fields[key] = value.Substring(brace);
+                    value = value.Substring(0, brace);
+                }
+                if (key.IndexOf('/') > 0)
+                {
+                    nodes.Add(new KeyValuePair<string, List<Type>>(key, AssetMaker.Types(value.Split(','), key)));
+                }
+                else if (key.Length > 0)
+                {
+                    entries[key] = AssetMaker.Types(value.Split(','), key);
                 }
             }
         }
@@ -126,7 +142,50 @@ namespace UnityEngine
             Object o;
             if (!loaded.TryGetValue(key, out o) || o == null)
             {
-                loaded[key] = o = AssetMaker.Blank(name, type, entries[name]);
+                loaded[key] = o = Fill(AssetMaker.Blank(name, type, entries[name]), name);
+            }
+            return o;
+        }
+
+        Object Fill(Object o, string name)
+        {
+            string json;
+            GameObject go = o as GameObject;
+            if (go != null)
+            {
+                foreach (KeyValuePair<string, List<Type>> node in nodes)
+                {
+                    string[] path = node.Key.Split('/');
+                    if (!string.Equals(path[0].Trim(), name, StringComparison.OrdinalIgnoreCase))
+                    {
+                        continue;
+                    }
+                    Transform t = go.transform;
+                    for (int i = 1; i < path.Length; i++)
+                    {
+                        Transform child = t.FindChild(path[i].Trim());
+                        if (child == null)
+                        {
+                            GameObject n = new GameObject(path[i].Trim());
+                            n.isTemplate = true;
+                            child = n.transform;
+                            child.parent = t;
+                        }
+                        t = child;
+                    }
+                    foreach (Type c in node.Value)
+                    {
+                        if (typeof(Component).IsAssignableFrom(c) && c != typeof(Transform))
+                        {
+                            t.gameObject.AddComponent(c);
+                        }
+                    }
+                }
+            }
+            else if (o != null && fields.TryGetValue(name, out json))
+            {
+                o = (Object)System.Text.Json.JsonSerializer.Deserialize(json, o.GetType(), new System.Text.Json.JsonSerializerOptions { IncludeFields = true });
+                o.name = name;
             }
             return o;
         }
