@@ -348,8 +348,8 @@ public class GameChar : MonoBehaviour {
     #endregion
 
     /// <summary>
-    /// Only the ARPG role path sets a fixed 1000 HP here; the other init paths leave HP to the
-    /// fight controller.
+    /// Only the ARPG role path sets a fixed 1000 HP (and maximum) here; the other init paths leave
+    /// HP to the fight controller.
     /// </summary>
     public void GameChar_InitRole()
     {
@@ -358,6 +358,7 @@ public class GameChar : MonoBehaviour {
         this.m_ctrlCore.Init( this, VeldaVel.Base.AI.AIState.enumAIState.AIState_RoleIdle );
 
         // 现在的主机
+        this.m_ctrlFight.SetHPMax( 1000 );
         this.m_ctrlFight.SetHP( 1000 );
 
         // 主角永远都有没攻击吟唱时间，这是外面的按键特性，而不是AI特性
@@ -847,6 +848,8 @@ public class GameChar : MonoBehaviour {
     // 随时可以变成AICore
     public void ChangeToAICore()
     {
+        this.m_ctrlCore = new VeldaVel.Base.AI.AICoreControl();
+        this.m_ctrlCore.Init( this, VeldaVel.Base.AI.AIState.enumAIState.AIState_Idle );
     }
 
     // 伪具备攻击AI（提示，如果是进入玩家控制的图）

@@ -57,6 +57,11 @@ public class MoveController
 	/// </summary>
 	float _timeTotal = 0.0f;
 
+	/// <summary>
+	/// 跳跃前的移动速度
+	/// </summary>
+	float _fWalkSpeed = 0.0f;
+
 	public bool bDropToGround = true;
 
 
@@ -281,8 +286,9 @@ public class MoveController
 
 		bool bReachEnd = false;
 
-		// Divides by the raw length, so a zero-length segment gives a NaN direction.
-		Vector3 vDirNorm = vDir / fLen;
+		// A zero-length segment (a repeated point, or one where the character stands) has no
+		// direction: the point is consumed without moving.
+		Vector3 vDirNorm = fLen > 0f ? vDir / fLen : Vector3.zero;
 		// When the step would overshoot, the point is consumed and the move is clamped to the
 		// remaining distance.
 		if (fLen <= fStep)
@@ -339,10 +345,6 @@ public class MoveController
 
 	private void UpdateAroundMoving()
 	{
-		if (m_controller == null)
-		{
-			return;
-		}
 		if (m_charTarget == null)
 		{
 			m_bAroundMoving = false;
@@ -390,7 +392,14 @@ public class MoveController
 			vNewPos = vSourcePos;
 			vNewPos.x = vNewPos.x + fLen * Mathf.Cos(fAngel);
 			vNewPos.z = vNewPos.z + fLen * Mathf.Sin(fAngel);
-			if (vNewPos != vPos)
+			if (vNewPos != vPos && !m_controller)
+			{
+				// Without a controller the transform is placed on the circle, as UpdateMoving
+				// places it on its path.
+				vNewPos.y = vPos.y;
+				m_transform.position = vNewPos;
+			}
+			else if (vNewPos != vPos)
 			{
 				Vector3 vMore = vNewPos - vPos;
 				vMore.y = 0;
@@ -433,9 +442,8 @@ public class MoveController
 	public void JumpTo(Vector3 vPos, float fHeight, float inTime)
 	{
 		_timeTotal = inTime;
-		// A negative time becomes 0.1 s; a zero time is kept and makes the speed division below
-		// infinite.
-		if (_timeTotal < 0f)
+		// A zero or negative time becomes 0.1 s.
+		if (_timeTotal <= 0f)
 			_timeTotal = 0.1f;
 
 		//计算速度
@@ -445,8 +453,10 @@ public class MoveController
 		// Jumps shorter than 0.1 units are ignored, and the move speed is left unchanged.
 		if (vDir.sqrMagnitude < 0.01f)
 			return;
-		// Overwrites the move speed so the path is covered in the jump time; for example, 6 units
-		// over 2 s gives 3.
+		// Sets the move speed so the path is covered in the jump time; for example, 6 units over
+		// 2 s gives 3. The walking speed is kept and set back when the jump ends.
+		if (!_bJump)
+			_fWalkSpeed = m_fMoveSpeed;
 		m_fMoveSpeed = vDir.magnitude / _timeTotal;
 
 		_timePast = 0f;
@@ -477,6 +487,7 @@ public class MoveController
 		{
 			_bJump = false;
 			_fCurHeight = 0.0f;
+			m_fMoveSpeed = _fWalkSpeed;
 			return;
 		}
 

@@ -28,12 +28,19 @@ namespace VeldaVel.Base.AI
     {
         private GameChar m_charOwner;
         private MoveController m_ctrlMove;
+        private BaseSpeciality m_speciality;
 
         public RoleCoreControl() { }
         public override void Init(GameChar charIn , AIState.enumAIState stateIdle)
         {
             m_charOwner = charIn;
             m_ctrlMove = charIn.GetMoveCtrl();
+            m_speciality = new BaseSpeciality();
+        }
+
+        public override BaseSpeciality GetSpeciality()
+        {
+            return m_speciality;
         }
 
         public override void ReqMoveTo(Vector3 vTar) { 
@@ -72,31 +79,31 @@ namespace VeldaVel.Base.AI
 
         public AICoreControl() { }
 
-        public AnimController GetAnimCtrl()
+        public override AnimController GetAnimCtrl()
         {
             return m_ctrlAnim;
         }
 
-        public MoveController GetMoveCtrl()
+        public override MoveController GetMoveCtrl()
         {
             return m_ctrlMove;
         }
 
-        public FightController GetFightController()
+        public override FightController GetFightController()
         {
             return m_ctrlFight;
         }
-        public VeldaVel.Skill.SkillController GetSkillCtrl()
+        public override VeldaVel.Skill.SkillController GetSkillCtrl()
         {
             return m_ctrlSkill;
         }
 
-        public GameChar GetOwner()
+        public override GameChar GetOwner()
         {
             return m_charOwner;
         }
 
-        public GameChar GetAttackTarget()
+        public override GameChar GetAttackTarget()
         {
             return m_charTarget;
         }
@@ -107,7 +114,7 @@ namespace VeldaVel.Base.AI
             return m_speciality;
         }
 
-        public AIState.enumAIState GetIdleState()
+        public override AIState.enumAIState GetIdleState()
         {
             return m_stateIdle;
         }
@@ -122,7 +129,7 @@ namespace VeldaVel.Base.AI
             m_stateCombat = state;
         }
 
-        public void SetTraceTimeOut(float fTimeOut)
+        public override void SetTraceTimeOut(float fTimeOut)
         {
             m_fTraceTimeOut = fTimeOut;
         }
@@ -184,7 +191,7 @@ namespace VeldaVel.Base.AI
         /// <summary>
         /// 返回正常
         /// </summary>
-        public void BackToNormal()
+        public override void BackToNormal()
         {
             if (m_charTarget != null)
             {
@@ -253,7 +260,7 @@ namespace VeldaVel.Base.AI
             moveState.MoveTo(vPos);
         }
 
-        public void TraceCurTarget()
+        public override void TraceCurTarget()
         {
             ChangeState(AIState.enumAIState.AIState_TraceTarget);
             AIStateTraceTarget attackState = m_aiState as AIStateTraceTarget;
@@ -286,7 +293,7 @@ namespace VeldaVel.Base.AI
             m_charTarget = null;
         }
 
-        public void AttackCurTarget()
+        public override void AttackCurTarget()
         {
             if (m_charTarget == null)
                 return;
@@ -298,7 +305,7 @@ namespace VeldaVel.Base.AI
         /// </summary>
         /// <param name="charTarget"></param>
         /// <returns></returns>
-        public bool IsInAttackRange(GameChar charTarget)
+        public override bool IsInAttackRange(GameChar charTarget)
         {
             Vector3 vDir = GetOwner().transform.position;
             vDir -= charTarget.transform.position;

@@ -6,10 +6,9 @@ namespace VeldaVel.Base.AI
     {
         public ABaseAIState() { }
 
-        protected AICoreControl aiCore
+        protected IAICoreControl aiCore
         {
-            // Returns null if the owning core is not an AICoreControl.
-            get { return m_aiCore as AICoreControl; }
+            get { return m_aiCore; }
         }
     }
 
@@ -226,7 +225,8 @@ namespace VeldaVel.Base.AI
             }
             m_ctrlMove = aiCore.GetOwner().GetMoveCtrl();
             // The move controller is disabled while following, so the nav agent moves the
-            // character; MoveTo and Stop here only change whether IsMoving reports true.
+            // character; MoveTo and Stop here only change whether IsMoving reports true. Leaving
+            // the state drops the dummy target and enables it again.
             m_ctrlMove.SetEnable(false);
         }
 
@@ -234,7 +234,10 @@ namespace VeldaVel.Base.AI
         { }
 
         public override void OnLeave()
-        { }
+        {
+            m_ctrlMove.Stop();
+            m_ctrlMove.SetEnable(true);
+        }
 
         public override void Update()
         {

@@ -20,10 +20,9 @@ namespace VeldaVel.Base.AI
         {
             Vector3 targetPos = new Vector3();
             Vector3 curPos = aiCore.GetOwner().transform.position;
-            // The offsets lie from 0 to 9.99 units on x and z only, so the walk always heads
-            // toward positive x and z. The target y is left at 0.
-            targetPos.x = curPos.x + Random.RandomRange(0, 1000) / 100.0f;
-            targetPos.z = curPos.z + Random.RandomRange(0, 1000) / 100.0f;
+            // The offsets lie from -10 to 9.99 units on x and z. The target y is left at 0.
+            targetPos.x = curPos.x + Random.RandomRange(-1000, 1000) / 100.0f;
+            targetPos.z = curPos.z + Random.RandomRange(-1000, 1000) / 100.0f;
 
             aiCore.GetMoveCtrl().MoveTo(targetPos);
         }

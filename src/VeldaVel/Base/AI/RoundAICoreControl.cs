@@ -47,31 +47,31 @@ namespace VeldaVel.Base.AI
         /// </summary>
         private bool _bIsRoundEnd = false;
         #region implemented abstract members of IAICoreControl
-        public AnimController GetAnimCtrl()
+        public override AnimController GetAnimCtrl()
         {
             return m_ctrlAnim;
         }
 
-        public MoveController GetMoveCtrl()
+        public override MoveController GetMoveCtrl()
         {
             return m_ctrlMove;
         }
 
-        public FightController GetFightController() {
+        public override FightController GetFightController() {
             return m_ctrlFight;
         }
         
-        public SkillController GetSkillCtrl()
+        public override SkillController GetSkillCtrl()
         {
             return m_ctrlSkill;
         }
         
-        public GameChar GetOwner()
+        public override GameChar GetOwner()
         {
             return m_charOwner;
         }
 
-        public GameChar GetAttackTarget()
+        public override GameChar GetAttackTarget()
         {
             return m_charTarget;
         }
@@ -86,7 +86,7 @@ namespace VeldaVel.Base.AI
             return m_speciality;
         }
 
-        public AIState.enumAIState GetIdleState()
+        public override AIState.enumAIState GetIdleState()
         {
             return m_stateIdle;
         }
@@ -106,7 +106,7 @@ namespace VeldaVel.Base.AI
             return m_state == state;
         }
 
-        public void SetTraceTimeOut(float fTimeOut)
+        public override void SetTraceTimeOut(float fTimeOut)
         {
             m_fTraceTimeOut = fTimeOut;
         }
@@ -179,7 +179,7 @@ namespace VeldaVel.Base.AI
         }
         #endregion
 
-        public void BackToNormal()
+        public override void BackToNormal()
         {
             if (m_charTarget != null)
             {
@@ -234,7 +234,7 @@ namespace VeldaVel.Base.AI
             AMState.MoveTo(vPos);
         }
 
-        public void TraceCurTarget()
+        public override void TraceCurTarget()
         {
             ChangeState(AIState.enumAIState.AIState_TraceTarget);
             AIStateTraceTarget ATState = m_aiState as AIStateTraceTarget;
@@ -270,7 +270,7 @@ namespace VeldaVel.Base.AI
             m_charTarget = null;
         }
 
-        public void AttackCurTarget()
+        public override void AttackCurTarget()
         {
             if (m_charTarget == null)
                 return;
@@ -282,7 +282,7 @@ namespace VeldaVel.Base.AI
         /// Uses full 3D distance, squared on both sides to avoid a square root. With a range of 2
         /// and a distance of 1.8, 3.24 is at most 4, so the target is in range.
         /// </summary>
-        public bool IsInAttackRange(GameChar charTarget)
+        public override bool IsInAttackRange(GameChar charTarget)
         {
             UnityEngine.Vector3 vDist = GetOwner().transform.position;
             vDist -= charTarget.transform.position;
@@ -366,10 +366,10 @@ namespace VeldaVel.Base.AI
         #region OperCMD
         public void Cmd_Attack(object skillID, GameChar cTarget)
         {
-            // Queued before the wait check, so order is kept. An idle character pops this command,
-            // or an older one, at once.
+            // Queued before the wait check, so order is kept. A waiting character runs the queued
+            // commands in order until one of them takes it out of waiting.
             m_queueOPCmd.PushMeleeAttack(skillID, cTarget);
-            if (IsWaitCmd())
+            while (IsWaitCmd() && HasNewOP())
                 ContinueNextCmd();
         }
 

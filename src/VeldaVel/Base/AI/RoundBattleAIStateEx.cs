@@ -56,7 +56,8 @@ namespace VeldaVel.Base.AI
         /// </summary>
         private void MoveAround()
         {
-            float fAngle = Game.GameCharCfg.GetEnemyForwardAngel();
+            // The config angle is in radians; the angles here are in degrees.
+            float fAngle = Game.GameCharCfg.GetEnemyForwardAngel() * 57.29578f;
             // The direction from the target to the owner. Atan2 times 57.29578 gives degrees,
             // wrapped into 0 to 360.
             Vector3 vTarGameCharPos = aiCore.GetOwner().transform.position - aiCore.GetAttackTarget().transform.position;
