@@ -82,8 +82,8 @@ namespace Game.Tests
 		{
 			TcpNetwork net = new TcpNetwork(pp, ev, key);
 			Assert.True(net.Connect("127.0.0.1", port, "127.0.0.1", 843));
-			Assert.True(WaitFor(net, delegate { return net.IsConnected; }));
-			Assert.True(ev == null || ev.Has("connected"));
+			// The connect event comes on a socket thread, possibly just after IsConnected.
+			Assert.True(WaitFor(net, delegate { return net.IsConnected && (ev == null || ev.Has("connected")); }));
 			return net;
 		}
 
