@@ -62,7 +62,7 @@ namespace UnityEngine
             driven.Clear();
             routines.Clear();
             doomed.Clear();
-            now = 0;
+            // Game time and the frame count run on across scenes, as in the engine.
             timeScale = 1f;
         }
 

@@ -154,7 +154,8 @@ namespace Game.Tests
 		{
 			Host.Reset();
 			List<float> fired = new List<float>();
-			SceneEventHandler.It.RegisterHandler("note", delegate(ITEvent e, object arg) { fired.Add(Time.time); });
+			float t0 = Time.time;
+			SceneEventHandler.It.RegisterHandler("note", delegate(ITEvent e, object arg) { fired.Add(Time.time - t0); });
 			BaseSAnimController scene = SceneController.It.sceneAnim;
 			scene.PlayAnim(Load("<root totaltime=\"0.2\"><frame time=\"0.05\"><note note=\"n\"/></frame></root>"), true);
 			for (int i = 0; i < 25; i++)
