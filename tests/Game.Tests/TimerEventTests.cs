@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using VeldaVel.Events;
+using VeldaVel.Log;
 using VeldaVel.Manager;
 using Xunit;
 
@@ -38,6 +39,28 @@ namespace Game.Tests
 			Assert.Equal(1, hits);
 			d.removeEventListener("OnDead", h);
 			Assert.False(d.hasEventListener("OnDead"));
+		}
+
+		[Fact]
+		public void GlobalEventsWaitForTheirTickAndKeyedEventsReachTheirKey()
+		{
+			int hits = 0;
+			GlobalEvents.It.events.addEventListener("OnDataChanged", delegate(HEvent e) { hits++; });
+			GlobalEvents.It.PushAsyncEvent("OnDataChanged");
+			Assert.Equal(0, hits);
+			for (int i = 0; i < 60 && hits == 0; i++)
+			{
+				Host.RunFrames(1);
+				TimerManager.Instance.expire();
+			}
+			Assert.Equal(1, hits);
+
+			EventCenter<LogLevel> center = new EventCenter<LogLevel>();
+			object got = null;
+			center.Bind(LogLevel.Error, delegate(object[] args) { got = args[0]; });
+			Assert.False(center.DispatchEvent(LogLevel.Info, "x"));
+			Assert.True(center.DispatchEvent(LogLevel.Error, "boom"));
+			Assert.Equal("boom", got);
 		}
 	}
 }
