@@ -254,9 +254,7 @@ namespace VeldaVel.Manager
 				StopMusic();
 			}
 
-			// The request volume is already scaled by the music volume, and taskPlayLoop scales it
-			// again when bMusic is set.
-			_nMusicID = PlayLoop(music, 1.0f * _fMusicVolume);
+			_nMusicID = PlayLoop(music, 1.0f);
 			SoundLoop sound; 
 			if (!_dictSoundLoop.TryGetValue (_nMusicID, out sound)) {
 				return ;
@@ -389,8 +387,6 @@ namespace VeldaVel.Manager
 				return -1;
 			}
 
-			fVolume *= _fSoundVolume;
-			
 			return implABPlayOnce(soundName, fVolume);
 		}
 
@@ -404,16 +400,13 @@ namespace VeldaVel.Manager
 				return -1;
 			}
 
-			fVolume *= _fSoundVolume;
-			
-			// parent is not forwarded, so the sound always plays at the global root.
-			return implABPlayOnce(soundName, fVolume);
+			return implABPlayOnce(soundName, fVolume, parent);
 		}
 
 		// -1 failed
 		public int ABPlayOnce( string soundName, float fVolume = 1.0f, Transform parent = null )
 		{
-			return implABPlayOnce(soundName, fVolume * _fSoundVolume, parent);
+			return implABPlayOnce(soundName, fVolume, parent);
 		}
 
 		private int implABPlayOnce( string soundName, float fVolume = 1.0f, Transform parent = null )
@@ -457,18 +450,19 @@ namespace VeldaVel.Manager
 
 		public void taskPlayOnce( int id, AudioClip clip, float fVolume, Transform parent )
 		{
-			// A null clip leaves bWaitLoad true with no cancel flag, so IsOver stays false and the
-			// entry is never removed.
-			if ( clip == null )
-			{
-				return ;
-			}
 			SoundOnceObject sound = FindOnceObject( id );
 			if (sound == null) {
 				return ;
 			}
 
 			if (sound.bCanceled) {
+				return ;
+			}
+
+			// A clip that failed to load is cancelled, so the next cleanup tick drops the entry.
+			if ( clip == null )
+			{
+				sound.bCanceled = true;
 				return ;
 			}
 
@@ -485,7 +479,7 @@ namespace VeldaVel.Manager
 			
 			source.loop = false;
 			source.clip = clip;
-			source.volume = fVolume;
+			source.volume = _fSoundVolume * fVolume;
 
 			source.Play();
 
@@ -505,7 +499,7 @@ namespace VeldaVel.Manager
 		public void PlayLocalOnce( AudioClip clip, float fVolume = 1.0f)
 		{
 			SoundOnceObject once = AllocOnceObject();
-			taskPlayOnce( once.idSound, clip, fVolume * _fSoundVolume, globalRoot );
+			taskPlayOnce( once.idSound, clip, fVolume, globalRoot );
 		}
 
 		bool IsOnceOver( SoundOnceObject so )
@@ -735,8 +729,8 @@ namespace VeldaVel.Manager
 		}
 
 		/// <summary>
-		/// Music loops are skipped here; music has its own volume. Sources get the global value
-		/// directly, without their per-sound factor.
+		/// Music loops are skipped here; music has its own volume. Each source gets the global value
+		/// times its own per-sound factor.
 		/// </summary>
 		public void SetSoundVolume(float fVolume)
 		{

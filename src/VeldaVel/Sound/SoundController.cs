@@ -32,8 +32,7 @@ namespace VeldaVel.Sound
 		// AB
 		public void ABPlayOnce( string soundName, float volume )
 		{
-			// The volume argument is ignored; sounds always play at volume 1.
-			AudioManager.It.ABPlayOnce( soundName, 1f, _tran );
+			AudioManager.It.ABPlayOnce( soundName, volume, _tran );
 		}
 		
 		// 播放循环音效，返回值为那个id
@@ -41,19 +40,19 @@ namespace VeldaVel.Sound
 		public int ABPlayLoop( string soundName, float volume )
 		{
 			// Returns the id needed later to stop the loop with StopLoop.
-			return AudioManager.It.ABPlayLoop( soundName, 1f, _tran, true );
+			return AudioManager.It.ABPlayLoop( soundName, volume, _tran, true );
 		}
 		
 		// 播放一次性音效
 		public void PlayOnce( string soundName, float volume )
 		{
-			AudioManager.It.PlayOnce( soundName, 1f, _tran );
+			AudioManager.It.PlayOnce( soundName, volume, _tran );
 		}
 		
 		// 播放循环音效，返回值为那个id
 		public int PlayLoop( string soundName, float volume )
 		{
-			return AudioManager.It.PlayLoop( soundName, 1f, _tran );
+			return AudioManager.It.PlayLoop( soundName, volume, _tran );
 		}
 		
 		// 停止播放循环音效

@@ -14,11 +14,13 @@ namespace VeldaVel.Sound{
 		{
 		}
 
+		/// <summary>
+		/// volume is the global sound or music volume; the sound keeps its own factor fVolume.
+		/// </summary>
 		public void SetVolume(float volume)
 		{
-			fVolume = volume;
 			if (source != null) {
-				source.volume = fVolume;
+				source.volume = volume * fVolume;
 			}
 		}
 	}
@@ -57,11 +59,13 @@ namespace VeldaVel.Sound{
 			return Time.time >= fToEnd;
 		}
 
+		/// <summary>
+		/// volume is the global sound volume; the sound keeps its own factor fVolume.
+		/// </summary>
 		public void SetVolume(float volume)
 		{
-			fVolume = volume;
 			if (source != null) {
-				source.volume = fVolume;
+				source.volume = volume * fVolume;
 			}
 		}
 	}
