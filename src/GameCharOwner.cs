@@ -85,15 +85,10 @@ public class GameCharOwner : ICharOwner
 
 	GameChar GetAttackTarget()
 	{
-		AICoreControl ai = m_char.GetCoreCtrl() as AICoreControl;
+		IAICoreControl ai = m_char.GetCoreCtrl() as IAICoreControl;
 		if (ai != null)
 		{
 			return ai.GetAttackTarget();
-		}
-		RoundAICoreControl rai = m_char.GetCoreCtrl() as RoundAICoreControl;
-		if (rai != null)
-		{
-			return rai.GetAttackTarget();
 		}
 		return null;
 	}
