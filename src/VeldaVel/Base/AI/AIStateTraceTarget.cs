@@ -107,6 +107,7 @@ namespace VeldaVel.Base.AI
                 return;
 
             aiCore.GetMoveCtrl().MoveTo(charTar.transform.position);
+            m_vLastTarget = charTar.transform.position;
         }
 
         private bool CheckCanAttack()

@@ -56,6 +56,9 @@ namespace VeldaVel.Base.AI
         /// </summary>
         private void MoveAround()
         {
+            // A move order clears the target, as the other round states allow for.
+            if (aiCore.GetAttackTarget() == null)
+                return;
             // The config angle is in radians; the angles here are in degrees.
             float fAngle = Game.GameCharCfg.GetEnemyForwardAngel() * 57.29578f;
             // The direction from the target to the owner. Atan2 times 57.29578 gives degrees,
