@@ -68,8 +68,16 @@ namespace Game.Tests
 			Assert.NotNull(tracer);
 			Assert.NotEqual(tracer.GetCharOwner().GetCharBattlePos(), tracer.transform.position);
 
-			// A single-target hit of the tracer lands on its target, the role.
+			// In range it attacks with skill 0, whose circle hit takes HP off the role.
 			int hp = role.GetFightCtrl().GetHP();
+			for (int i = 0; i < 40 && role.GetFightCtrl().GetHP() == hp; i++)
+			{
+				Host.RunSeconds(0.5f);
+			}
+			Assert.True(role.GetFightCtrl().GetHP() < hp);
+
+			// A single-target hit of the tracer lands on its target, the role.
+			hp = role.GetFightCtrl().GetHP();
 			tracer.GetCharOwner().OnSkillHit(0);
 			Assert.Equal(hp - tracer.GetFightCtrl().GetAttack(), role.GetFightCtrl().GetHP());
 		}
