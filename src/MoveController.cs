@@ -392,7 +392,7 @@ public class MoveController
 			vNewPos = vSourcePos;
 			vNewPos.x = vNewPos.x + fLen * Mathf.Cos(fAngel);
 			vNewPos.z = vNewPos.z + fLen * Mathf.Sin(fAngel);
-			if (vNewPos != vPos && !m_controller)
+			if (!m_controller)
 			{
 				// Without a controller the transform is placed on the circle, as UpdateMoving
 				// places it on its path.
