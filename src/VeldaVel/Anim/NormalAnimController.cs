@@ -15,8 +15,6 @@ namespace VeldaVel.Anim
         private AnimationState _lastState = null;
         private float _fFadeoutLife = 0.0f;
         private AnimationState _curState = null;
-        private AnimationState _freezeState = null;
-        private float _fFreezeSpeed = 1.0f;
         public NormalAnimController()
         {
         }
@@ -147,24 +145,21 @@ namespace VeldaVel.Anim
         /// </summary>
         public void OnStartFreeze()
         {
-            if (_curState == null || _freezeState != null)
+            if (_animation == null)
             {
                 return;
             }
-            // The clip holds its pose at speed 0 until OnStopFreeze gives its speed back.
-            _freezeState = _curState;
-            _fFreezeSpeed = _freezeState.speed;
-            _freezeState.speed = 0.0f;
+            // As AnimController freezes a character: the Animation holds its pose while disabled.
+            _animation.enabled = false;
         }
 
         public void OnStopFreeze()
         {
-            if (_freezeState == null)
+            if (_animation == null)
             {
                 return;
             }
-            _freezeState.speed = _fFreezeSpeed;
-            _freezeState = null;
+            _animation.enabled = true;
         }
 
         /// <summary>
