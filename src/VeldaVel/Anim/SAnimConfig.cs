@@ -134,11 +134,11 @@ namespace VeldaVel.Anim
             SAnimConfig cfg;
             if (!_configs.TryGetValue(strName, out cfg))
             {
-                TextAsset text = Resources.Load(strName, typeof(TextAsset)) as TextAsset;
-                if (text != null)
+                string text = Res.ResUtil.LoadTextRes(strName);
+                if (text.Length > 0)
                 {
                     cfg = new SAnimConfig();
-                    cfg.LoadFromString(text.text);
+                    cfg.LoadFromString(text);
                 }
                 _configs[strName] = cfg;
             }

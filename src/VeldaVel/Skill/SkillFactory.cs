@@ -219,11 +219,11 @@ namespace VeldaVel.Skill
             if (m_dictSkillData == null)
             {
                 m_dictSkillData = new Dictionary<string, XmlNode>();
-                TextAsset text = Resources.Load(SKILL_DATA_PATH) as TextAsset;
-                if (text != null)
+                string text = ResUtil.LoadTextRes(SKILL_DATA_PATH);
+                if (text.Length > 0)
                 {
                     XmlDocument doc = new XmlDocument();
-                    doc.LoadXml(text.text);
+                    doc.LoadXml(text);
                     XmlNodeList list = doc.DocumentElement.SelectNodes(StringDefine.SKILLACTIONS);
                     for (int i = 0; i < list.Count; ++i)
                     {
