@@ -14,10 +14,6 @@ public class BattleStateView : BaseStateView
 {
 	public const string TYPE = "battle";
 
-	public BattleStateView()
-	{
-	}
-
 	public override String getType()
 	{
 		return TYPE;

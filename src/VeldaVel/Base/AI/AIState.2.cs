@@ -1,4 +1,3 @@
-
 namespace VeldaVel.Base.AI
 {
     /// <summary>
