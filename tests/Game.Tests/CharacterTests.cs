@@ -14,11 +14,13 @@ namespace Game.Tests
 	public class CharacterTests
 	{
 		/// <summary>
-		/// The least owner the character calls: the battle position at the origin and a count of deaths.
+		/// The least owner the character calls: the battle position at the origin, a count of deaths
+		/// and the skills that ended.
 		/// </summary>
-		class TestOwner : ICharOwner
+		internal class TestOwner : ICharOwner
 		{
 			public int deaths;
+			public List<object> posted = new List<object>();
 
 			public void OnInitOver() { }
 			public Transform GetModelParent() { return null; }
@@ -27,7 +29,7 @@ namespace Game.Tests
 			public Vector3 GetCharBattlePos() { return Vector3.zero; }
 			public void PreSkill(object skillID, object ret) { }
 			public void OnSkillHit(object skillID) { }
-			public void PostSkill(object skillID) { }
+			public void PostSkill(object skillID) { posted.Add(skillID); }
 			public void OnDead() { deaths++; }
 			public float GetAttackRange() { return 1.5f; }
 			public float GetBodyRange() { return 0.5f; }
@@ -35,7 +37,7 @@ namespace Game.Tests
 			public void LateUpdate() { }
 		}
 
-		static GameChar NewChar(GameCharCustom.enumCharCustomType type, Vector3 pos, int side)
+		internal static GameChar NewChar(GameCharCustom.enumCharCustomType type, Vector3 pos, int side)
 		{
 			GameObject go = new GameObject("char");
 			go.transform.position = pos;

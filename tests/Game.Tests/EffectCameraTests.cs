@@ -17,17 +17,6 @@ namespace Game.Tests
 		// effect its object, as the load notify would.
 		const string Fx = "test_none";
 
-		internal static GameChar MakeChar(string name, Vector3 pos, int side)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.position = pos;
-			GameChar c = go.AddComponent<GameChar>();
-			c.Init();
-			GameCharCustom.GameChar_InitCoreControl(GameCharCustom.enumCharCustomType.CharCustomType_ARPG_AI, c);
-			c.GetFightCtrl().SetSide(side);
-			return c;
-		}
-
 		static void StartDriver()
 		{
 			new GameObject("app").AddComponent<CommonTaskDriver>();
@@ -158,8 +147,8 @@ namespace Game.Tests
 		public void LineMissEffectThatHitsNothingReachesTheFarPoint()
 		{
 			Host.Reset();
-			GameChar caster = MakeChar("caster", Vector3.zero, 0);
-			GameChar target = MakeChar("target", new Vector3(0, 0, 5), 1);
+			GameChar caster = CharacterTests.NewChar(GameCharCustom.enumCharCustomType.CharCustomType_ARPG_AI, Vector3.zero, 0);
+			GameChar target = CharacterTests.NewChar(GameCharCustom.enumCharCustomType.CharCustomType_ARPG_AI, new Vector3(0, 0, 5), 1);
 			Skill skill = new Skill();
 			skill.SetOwner(caster);
 			SkillAction_LineMissEffect act = new SkillAction_LineMissEffect();
@@ -280,7 +269,7 @@ namespace Game.Tests
 			Host.Reset();
 			Camera cam = MainCamera();
 			SceneController sc = Singleton<SceneController>.It;
-			GameChar attacker = MakeChar("attacker", Vector3.zero, 0);
+			GameChar attacker = CharacterTests.NewChar(GameCharCustom.enumCharCustomType.CharCustomType_ARPG_AI, Vector3.zero, 0);
 			sc.SetParam(SceneParamDefine.sceneparam_attacker, attacker);
 			sc.SetParam(SceneParamDefine.sceneparam_target, "not a char");
 			sc.SetParam(SceneParamDefine.sceneparam_attackerside, 1);

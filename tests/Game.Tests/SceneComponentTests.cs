@@ -58,11 +58,8 @@ namespace Game.Tests
 		public void SpecialityComponentEditsTheLiveAiValues()
 		{
 			Host.Reset();
-			GameObject go = new GameObject("enemy");
-			GameChar c = go.AddComponent<GameChar>();
-			c.Init();
-			GameCharCustom.GameChar_InitCoreControl(GameCharCustom.enumCharCustomType.CharCustomType_ARPG_AI, c);
-			BaseSpecialityB b = go.AddComponent<BaseSpecialityB>();
+			GameChar c = CharacterTests.NewChar(GameCharCustom.enumCharCustomType.CharCustomType_ARPG_AI, Vector3.zero, 1);
+			BaseSpecialityB b = c.gameObject.AddComponent<BaseSpecialityB>();
 			Host.RunFrames(1);
 			BaseSpeciality live = c.GetCoreCtrl().GetSpeciality();
 			Assert.Equal(live.fTraceTimeout, b.fTraceTimeout);

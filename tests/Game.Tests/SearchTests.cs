@@ -9,7 +9,9 @@ namespace Game.Tests
 	{
 		static GameChar Make(string name, float x, float y, float z, int side)
 		{
-			return EffectCameraTests.MakeChar(name, new Vector3(x, y, z), side);
+			GameChar c = CharacterTests.NewChar(GameCharCustom.enumCharCustomType.CharCustomType_ARPG_AI, new Vector3(x, y, z), side);
+			c.gameObject.name = name;
+			return c;
 		}
 
 		static List<string> Names(GameChar[] chars)

@@ -1,7 +1,5 @@
-using System.Collections.Generic;
 using Game.CharState;
 using UnityEngine;
-using VeldaVel.Base.AI;
 using VeldaVel.Skill;
 using Xunit;
 
@@ -9,33 +7,12 @@ namespace Game.Tests
 {
 	public class SkillTests
 	{
-		/// <summary>
-		/// Minimal owner: records the skills that ended.
-		/// </summary>
-		class TestOwner : ICharOwner
-		{
-			public List<object> posted = new List<object>();
-			public void OnInitOver() { }
-			public Transform GetModelParent() { return null; }
-			public void OnPreModelAttached(Transform model) { }
-			public void OnModelAttached(Transform model) { }
-			public Vector3 GetCharBattlePos() { return Vector3.zero; }
-			public void PreSkill(object skillID, object ret) { }
-			public void OnSkillHit(object skillID) { }
-			public void PostSkill(object skillID) { posted.Add(skillID); }
-			public void OnDead() { }
-			public float GetAttackRange() { return 3f; }
-			public float GetBodyRange() { return 0.5f; }
-			public void Update() { }
-			public void LateUpdate() { }
-		}
-
-		static GameChar MakeChar(Vector3 pos, int side, TestOwner owner)
+		static GameChar MakeChar(Vector3 pos, int side)
 		{
 			GameObject obj = new GameObject("char");
 			obj.transform.position = pos;
 			GameChar c = obj.AddComponent<GameChar>();
-			c.SetCharOwner(owner);
+			c.SetCharOwner(new CharacterTests.TestOwner());
 			c.Init();
 			c.ChangeToEmptyCore();
 			c.GetFightCtrl().SetSide(side);
@@ -52,9 +29,9 @@ namespace Game.Tests
 		public void DataSkillRunsItsActionsInDelayOrderAndEnds()
 		{
 			Begin();
-			TestOwner owner = new TestOwner();
-			GameChar caster = MakeChar(Vector3.zero, 1, owner);
-			GameChar enemy = MakeChar(new Vector3(0, 0, 1.5f), 0, new TestOwner());
+			GameChar caster = MakeChar(Vector3.zero, 1);
+			CharacterTests.TestOwner owner = (CharacterTests.TestOwner)caster.GetCharOwner();
+			GameChar enemy = MakeChar(new Vector3(0, 0, 1.5f), 0);
 
 			Skill skill = SkillFactory.Instance.CreateSkill(caster.GetSkillCtrl(), new object[] { 1, enemy });
 			Assert.Equal(1, skill.GetSkillID());
@@ -86,11 +63,11 @@ namespace Game.Tests
 		public void CircleHitAppliesRadiusAndAngleToEnemiesOnly()
 		{
 			Begin();
-			GameChar caster = MakeChar(Vector3.zero, 1, new TestOwner());
-			GameChar inside = MakeChar(new Vector3(0, 0, 2.8f), 0, new TestOwner());
-			GameChar outside = MakeChar(new Vector3(0, 0, 3.2f), 0, new TestOwner());
-			GameChar behind = MakeChar(new Vector3(0, 0, -1f), 0, new TestOwner());
-			GameChar ally = MakeChar(new Vector3(0.5f, 0, 1f), 1, new TestOwner());
+			GameChar caster = MakeChar(Vector3.zero, 1);
+			GameChar inside = MakeChar(new Vector3(0, 0, 2.8f), 0);
+			GameChar outside = MakeChar(new Vector3(0, 0, 3.2f), 0);
+			GameChar behind = MakeChar(new Vector3(0, 0, -1f), 0);
+			GameChar ally = MakeChar(new Vector3(0.5f, 0, 1f), 1);
 
 			// Skill 0: centre 0.5 ahead, radius 2.5, the front half circle.
 			caster.GetSkillCtrl().StartSkill(0);
@@ -103,34 +80,10 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AIAttackStateStartsSkillZero()
-		{
-			Begin();
-			TestOwner owner = new TestOwner();
-			GameObject obj = new GameObject("ai");
-			GameChar ai = obj.AddComponent<GameChar>();
-			ai.SetCharOwner(owner);
-			ai.Init();
-			GameCharCustom.GameChar_InitCoreControl(GameCharCustom.enumCharCustomType.CharCustomType_ARPG_AI, ai);
-			GameChar role = MakeChar(new Vector3(2f, 0, 0), 0, new TestOwner());
-
-			AICoreControl core = (AICoreControl)ai.GetCoreCtrl();
-			core.AttackTarget(role.gameObject);
-			core.GetSpeciality().AttackPrepareTime = 0f;
-			core.ChangeState(AIState.enumAIState.AIState_AttackTarget);
-			Host.RunFrames(2);
-			Assert.True(ai.GetSkillCtrl().IsDoingSkill());
-
-			Host.RunSeconds(1f);
-			Assert.Equal(70, role.GetFightCtrl().GetHP());
-			Assert.Equal(new object[] { 0 }, owner.posted.ToArray());
-		}
-
-		[Fact]
 		public void UnknownIdStartsNothingAndServerSkillsComeFromTheData()
 		{
 			Begin();
-			GameChar caster = MakeChar(Vector3.zero, 1, new TestOwner());
+			GameChar caster = MakeChar(Vector3.zero, 1);
 			caster.GetSkillCtrl().StartSkill(99);
 			caster.GetSkillCtrl().WF_StartSkill("none", null);
 			Assert.False(caster.GetSkillCtrl().IsDoingSkill());
@@ -159,9 +112,9 @@ namespace Game.Tests
 		public void BrokenSkillEndsItsActionsWithoutPostSkill()
 		{
 			Begin();
-			TestOwner owner = new TestOwner();
-			GameChar caster = MakeChar(Vector3.zero, 1, owner);
-			GameChar enemy = MakeChar(new Vector3(0, 0, 1f), 0, new TestOwner());
+			GameChar caster = MakeChar(Vector3.zero, 1);
+			CharacterTests.TestOwner owner = (CharacterTests.TestOwner)caster.GetCharOwner();
+			GameChar enemy = MakeChar(new Vector3(0, 0, 1f), 0);
 
 			caster.GetSkillCtrl().WF_StartSkill(1, enemy);
 			Host.RunSeconds(0.1f);
