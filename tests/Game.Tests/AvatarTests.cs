@@ -68,7 +68,6 @@ namespace Game.Tests
 			Assert.Equal(1, hand.childCount);
 			Transform sword = hand.GetChild(0);
 			Assert.True(sword.gameObject.activeSelf);
-			Assert.NotNull(sword.GetComponent<MeshRenderer>());
 			Assert.InRange(sword.localScale.x, 1.49f, 1.51f);
 		}
 

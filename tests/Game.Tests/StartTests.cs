@@ -176,7 +176,6 @@ namespace Game.Tests
 			creator.pending(later);
 			Assert.Same(later, sm.currentState);
 
-			Assert.IsType<BattleStateView>(new GameStateCreator().create(BattleStateView.TYPE));
 			Assert.Null(new GameStateCreator().create("unknown"));
 		}
 

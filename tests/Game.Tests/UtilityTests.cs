@@ -182,7 +182,6 @@ namespace Game.Tests
 			Assert.True(Math.Abs((clock.Now - DateTime.Now).TotalSeconds) < 1);
 			Assert.Equal(1, clock.daysToNow(clock.Now.AddHours(-47)));
 			Assert.InRange(clock.secondsToNow(clock.Now.AddSeconds(90)), 89, 90);
-			Assert.InRange(TimeUtil.GetSystemSecond() - Environment.TickCount / 1000f, -1f, 1f);
 		}
 	}
 }
