@@ -12,8 +12,8 @@ namespace Game.Tests
 	{
 		/// <summary>
 		/// A new scene pumping the frame services, no cached sounds, both volumes at 1. The manager
-		/// persists, and its once-a-second cleanup timer may wait for a later time than the rewound
-		/// clock: run until a local one-shot is freed, so the cleanup is in step again.
+		/// persists, and a one-shot an earlier test asked for may still be loading and start here:
+		/// play a local one-shot and run until no one-shot is left.
 		/// </summary>
 		private static void StartScene()
 		{

@@ -144,11 +144,13 @@ namespace Game.Tests
 			string output = Capture(delegate()
 			{
 				AsyncLogManager.It.Log("socket connected");
+				AsyncLogManager.It.Log("data sent");
 				Host.RunFrames(1);
 			});
+			// One frame drains every queued entry.
 			Assert.Contains("[Network] [", output);
 			Assert.Contains("] socket connected", output);
-			Assert.False(AsyncLogManager.It.Output(ref msg));
+			Assert.Contains("] data sent", output);
 		}
 
 		[Fact]

@@ -44,6 +44,7 @@ namespace Game.Tests
 		[Fact]
 		public void GlobalEventsWaitForTheirTickAndKeyedEventsReachTheirKey()
 		{
+			Host.Reset();
 			int hits = 0;
 			GlobalEvents.It.events.addEventListener("OnDataChanged", delegate(HEvent e) { hits++; });
 			GlobalEvents.It.PushAsyncEvent("OnDataChanged");
