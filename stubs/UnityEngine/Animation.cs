@@ -19,18 +19,18 @@ namespace UnityEngine
 
     public sealed class AnimationClip : Object
     {
-        public float length { get; set; } = 1f;
+        public float length { get; } = 1f;
     }
 
     [Serializable]
     public sealed class AnimationState
     {
-        public string name { get; private set; }
-        public AnimationClip clip { get; private set; }
+        internal string name;
+        internal AnimationClip clip;
+        internal bool enabled;
         public float speed { get; set; } = 1f;
-        public float time { get; set; }
+        public float time { get; internal set; }
         public WrapMode wrapMode { get; set; }
-        public bool enabled { get; set; }
 
         internal AnimationState(AnimationClip clip, string name)
         {

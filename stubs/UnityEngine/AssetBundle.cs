@@ -6,7 +6,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public sealed class WWW : YieldInstruction, IDisposable
+    public sealed class WWW : YieldInstruction
     {
         readonly int frame = Time.frameCount;
         readonly byte[] data;
@@ -32,11 +32,6 @@ namespace UnityEngine
         public bool isDone
         {
             get { return Time.frameCount > frame; }
-        }
-
-        public float progress
-        {
-            get { return isDone ? 1f : 0f; }
         }
 
         public string error
@@ -121,7 +116,7 @@ namespace UnityEngine
             return b;
         }
 
-        public bool Contains(string name)
+        bool Contains(string name)
         {
             return !destroyed && name != null && entries.ContainsKey(name);
         }
@@ -131,7 +126,7 @@ namespace UnityEngine
             return Load(name, typeof(Object));
         }
 
-        public Object Load(string name, Type type)
+        Object Load(string name, Type type)
         {
             type = type ?? typeof(Object);
             if (!Contains(name))
@@ -197,13 +192,7 @@ namespace UnityEngine
 
         public void Unload(bool unloadAllLoadedObjects)
         {
-            if (unloadAllLoadedObjects)
-            {
-                foreach (Object o in loaded.Values)
-                {
-                    DestroyNow(o);
-                }
-            }
+            // The loaded assets stay (src only unloads with false).
             loaded.Clear();
             DestroyNow(this);
         }

@@ -7,7 +7,6 @@ namespace UnityEngine
 {
     public enum SendMessageOptions
     {
-        RequireReceiver,
         DontRequireReceiver
     }
 
@@ -17,7 +16,6 @@ namespace UnityEngine
         // Template (prefab or bundle asset): the loop never runs it, Find skips it, Instantiate gives active non-template clones; set before AddComponent.
         internal bool isTemplate;
         internal bool active = true;
-        string goName;
         readonly Transform tf;
 
         public GameObject() : this("New Game Object")
@@ -26,16 +24,10 @@ namespace UnityEngine
 
         public GameObject(string name)
         {
-            goName = name;
+            this.name = name;
             Host.objects.Add(this);
             tf = new Transform();
             Attach(tf);
-        }
-
-        public override string name
-        {
-            get { return goName; }
-            set { goName = value; }
         }
 
         public string tag { get; set; } = "Untagged";
@@ -116,7 +108,7 @@ namespace UnityEngine
             return (T)AddComponent(typeof(T));
         }
 
-        public Component AddComponent(Type componentType)
+        internal Component AddComponent(Type componentType)
         {
             Component c = (Component)Activator.CreateInstance(componentType, true);
             Attach(c);
@@ -132,7 +124,7 @@ namespace UnityEngine
             return GetComponent(typeof(T)) as T;
         }
 
-        public Component GetComponent(Type type)
+        Component GetComponent(Type type)
         {
             foreach (Component c in components)
             {
@@ -199,24 +191,19 @@ namespace UnityEngine
 
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
-            bool received = false;
-            if (ActiveInTree)
+            if (!ActiveInTree)
             {
-                foreach (Component c in components.ToArray())
-                {
-                    MethodInfo m = c is MonoBehaviour ? Host.Method(c.GetType(), methodName, 1) : null;
-                    if (m != null)
-                    {
-                        received = true;
-                        ParameterInfo[] ps = m.GetParameters();
-                        object arg = ps.Length == 0 ? null : value ?? (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null);
-                        Host.Call(m, c, ps.Length == 0 ? null : new object[] { arg });
-                    }
-                }
+                return;
             }
-            if (!received && options == SendMessageOptions.RequireReceiver)
+            foreach (Component c in components.ToArray())
             {
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+                MethodInfo m = c is MonoBehaviour ? Host.Method(c.GetType(), methodName, 1) : null;
+                if (m != null)
+                {
+                    ParameterInfo[] ps = m.GetParameters();
+                    object arg = ps.Length == 0 ? null : value ?? (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null);
+                    Host.Call(m, c, ps.Length == 0 ? null : new object[] { arg });
+                }
             }
         }
 
@@ -273,13 +260,13 @@ namespace UnityEngine
             }
             foreach (GameObject g in Host.objects)
             {
-                if (g.destroyed || g.goName != path[path.Length - 1] || !g.Running)
+                if (g.destroyed || g.name != path[path.Length - 1] || !g.Running)
                 {
                     continue;
                 }
                 Transform t = g.tf;
                 int i = path.Length - 1;
-                while (i > 0 && t.parentT != null && t.parentT.go.goName == path[i - 1])
+                while (i > 0 && t.parentT != null && t.parentT.go.name == path[i - 1])
                 {
                     t = t.parentT;
                     i--;

@@ -3,7 +3,7 @@ namespace UnityEngine
 {
     public struct Bounds
     {
-        public Vector3 center;
+        internal Vector3 center;
         public Vector3 extents;
 
         public Vector3 min { get { return center - extents; } }
@@ -68,17 +68,16 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point;
-        public Vector3 normal;
         public float distance;
         public Transform transform;
     }
 
     public struct Color
     {
-        public float r;
-        public float g;
-        public float b;
-        public float a;
+        internal float r;
+        internal float g;
+        internal float b;
+        internal float a;
 
         public Color(float r, float g, float b, float a)
         {

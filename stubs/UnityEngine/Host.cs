@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public static class Host
     {
-        public const float FrameStep = 0.02f;
+        internal const float FrameStep = 0.02f;
 
         internal const int Awake = 0, OnEnable = 1, Start = 2, FixedUpdate = 3, Update = 4, LateUpdate = 5, OnDisable = 6, OnDestroy = 7;
         static readonly string[] names = { "Awake", "OnEnable", "Start", "FixedUpdate", "Update", "LateUpdate", "OnDisable", "OnDestroy" };
@@ -21,7 +21,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Component> driven = new List<Component>();
         internal static readonly List<Coroutine> routines = new List<Coroutine>();
-        internal static readonly List<KeyValuePair<Object, double>> doomed = new List<KeyValuePair<Object, double>>();
+        internal static readonly List<Object> doomed = new List<Object>();
 
         public static void RunFrames(int n)
         {
@@ -81,15 +81,12 @@ namespace UnityEngine
                 }
             }
             Phase(LateUpdate);
+            // A Destroy called by an OnDestroy here still takes effect in this frame.
             for (int i = 0; i < doomed.Count; i++)
             {
-                if (doomed[i].Value <= now)
-                {
-                    Object o = doomed[i].Key;
-                    doomed.RemoveAt(i--);
-                    Object.DestroyNow(o);
-                }
+                Object.DestroyNow(doomed[i]);
             }
+            doomed.Clear();
             objects.RemoveAll(g => g.destroyed);
             driven.RemoveAll(c => c.destroyed);
             routines.RemoveAll(c => c.done);

@@ -1,14 +1,14 @@
-// Stand-in for the Unity engine: Matrix4x4 (fields mRowColumn, column vectors).
+// Stand-in for the Unity engine: Matrix4x4 (cells mRowColumn, column vectors).
 namespace UnityEngine
 {
     public struct Matrix4x4
     {
-        public float m00, m01, m02, m03;
-        public float m10, m11, m12, m13;
-        public float m20, m21, m22, m23;
-        public float m30, m31, m32, m33;
+        float m00, m01, m02, m03;
+        float m10, m11, m12, m13;
+        float m20, m21, m22, m23;
+        float m30, m31, m32, m33;
 
-        public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
+        internal static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
         {
             Matrix4x4 m = new Matrix4x4();
             m.SetTRS(pos, q, s);

@@ -33,11 +33,6 @@ namespace UnityEngine
     {
         internal byte[] data = new byte[0];
 
-        public byte[] bytes
-        {
-            get { return data; }
-        }
-
         public string text
         {
             get { return new StreamReader(new MemoryStream(data), Encoding.UTF8, true).ReadToEnd(); }

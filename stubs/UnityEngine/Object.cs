@@ -55,14 +55,9 @@ namespace UnityEngine
 
         public static void Destroy(Object obj)
         {
-            Destroy(obj, 0f);
-        }
-
-        public static void Destroy(Object obj, float t)
-        {
             if (!Dead(obj))
             {
-                Host.doomed.Add(new KeyValuePair<Object, double>(obj, Host.now + Math.Max(0f, t)));
+                Host.doomed.Add(obj);
             }
         }
 
@@ -76,7 +71,7 @@ namespace UnityEngine
             return all.Length > 0 ? all[0] : null;
         }
 
-        public static Object[] FindObjectsOfType(Type type)
+        internal static Object[] FindObjectsOfType(Type type)
         {
             List<Object> found = new List<Object>();
             foreach (GameObject g in Host.objects)

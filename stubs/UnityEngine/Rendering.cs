@@ -3,11 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Texture : Object
-    {
-    }
-
-    public sealed class RenderTexture : Texture
+    public sealed class RenderTexture : Object
     {
         public static void ReleaseTemporary(RenderTexture temp)
         {
@@ -53,7 +49,7 @@ namespace UnityEngine
 
     public sealed class Mesh : Object
     {
-        public Bounds bounds { get; set; }
+        public Bounds bounds { get; }
     }
 
     public sealed class MeshFilter : Component
@@ -63,7 +59,6 @@ namespace UnityEngine
         public Mesh mesh
         {
             get { return m != null ? m : m = new Mesh(); }
-            set { m = value; }
         }
     }
 
@@ -78,7 +73,7 @@ namespace UnityEngine
 
     public sealed class SkinnedMeshRenderer : Renderer
     {
-        public Bounds localBounds { get; set; }
+        public Bounds localBounds { get; }
         public Transform[] bones { get; set; } = new Transform[0];
     }
 
@@ -94,11 +89,11 @@ namespace UnityEngine
 
     public static class Graphics
     {
-        public static void Blit(Texture source, RenderTexture dest)
+        public static void Blit(RenderTexture source, RenderTexture dest)
         {
         }
 
-        public static void Blit(Texture source, RenderTexture dest, Material mat, int pass = -1)
+        public static void Blit(RenderTexture source, RenderTexture dest, Material mat)
         {
         }
     }
