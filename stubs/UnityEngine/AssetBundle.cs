@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: WWW reads local files and an AssetBundle reads its placeholder file; both finish on a later frame.
+// Stand-in for the Unity engine: WWW reads local files and an AssetBundle reads its placeholder file; WWW and LoadAsync finish on a later frame.
 // Placeholder lines: `name`, `name = Component, Component`, `name = Type {json fields}`, `name/child/... = Component`.
 using System;
 using System.Collections.Generic;
@@ -6,17 +6,17 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public sealed class WWW : YieldInstruction
+    public sealed class WWW
     {
         readonly int frame = Time.frameCount;
+        readonly string path;
         readonly byte[] data;
         readonly string failure;
         AssetBundle bundle;
 
         public WWW(string url)
         {
-            this.url = url;
-            string path = Uri.UnescapeDataString(url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? url.Substring(7) : url);
+            path = Uri.UnescapeDataString(url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? url.Substring(7) : url);
             if (File.Exists(path))
             {
                 data = File.ReadAllBytes(path);
@@ -26,8 +26,6 @@ namespace UnityEngine
                 failure = "Couldn't open file " + path;
             }
         }
-
-        public string url { get; private set; }
 
         public bool isDone
         {
@@ -39,24 +37,13 @@ namespace UnityEngine
             get { return isDone ? failure : null; }
         }
 
-        public byte[] bytes
-        {
-            get { return data ?? new byte[0]; }
-        }
-
-        public string text
-        {
-            get { return new TextAsset { data = bytes }.text; }
-        }
-
         public AssetBundle assetBundle
         {
             get
             {
-                if (bundle == null && data != null && url.EndsWith(".assetbundle", StringComparison.OrdinalIgnoreCase))
+                if (bundle == null && data != null && path.EndsWith(".assetbundle", StringComparison.OrdinalIgnoreCase))
                 {
-                    bundle = new AssetBundle(text);
-                    bundle.name = Path.GetFileNameWithoutExtension(url);
+                    bundle = AssetBundle.FromBytes(data, path);
                 }
                 return bundle;
             }
@@ -64,11 +51,6 @@ namespace UnityEngine
 
         public void Dispose()
         {
-        }
-
-        internal override bool KeepWaiting()
-        {
-            return !isDone;
         }
     }
 
@@ -107,11 +89,12 @@ namespace UnityEngine
 
         public static AssetBundle CreateFromFile(string path)
         {
-            if (!File.Exists(path))
-            {
-                return null;
-            }
-            AssetBundle b = new AssetBundle(new TextAsset { data = File.ReadAllBytes(path) }.text);
+            return File.Exists(path) ? FromBytes(File.ReadAllBytes(path), path) : null;
+        }
+
+        internal static AssetBundle FromBytes(byte[] data, string path)
+        {
+            AssetBundle b = new AssetBundle(new TextAsset { data = data }.text);
             b.name = Path.GetFileNameWithoutExtension(path);
             return b;
         }
@@ -198,7 +181,7 @@ namespace UnityEngine
         }
     }
 
-    public sealed class AssetBundleRequest : AsyncOperation
+    public sealed class AssetBundleRequest
     {
         readonly int frame = Time.frameCount;
 
@@ -209,7 +192,7 @@ namespace UnityEngine
 
         public Object asset { get; private set; }
 
-        public override bool isDone
+        public bool isDone
         {
             get { return Time.frameCount > frame; }
         }

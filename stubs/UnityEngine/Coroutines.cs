@@ -1,19 +1,10 @@
 // Stand-in for the Unity engine: coroutines and the things a coroutine can wait for.
 using System;
 using System.Collections;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class YieldInstruction
-    {
-        internal virtual bool KeepWaiting()
-        {
-            return false;
-        }
-    }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
 
@@ -23,24 +14,11 @@ namespace UnityEngine
         }
     }
 
-    public class AsyncOperation : YieldInstruction
-    {
-        public virtual bool isDone
-        {
-            get { return true; }
-        }
-
-        internal override bool KeepWaiting()
-        {
-            return !isDone;
-        }
-    }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal readonly Component owner;
-        readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-        YieldInstruction wait;
+        readonly IEnumerator routine;
+        Coroutine wait;
         Coroutine waiter;
         double until;
         int frame;
@@ -49,17 +27,12 @@ namespace UnityEngine
         internal Coroutine(Component owner, IEnumerator routine)
         {
             this.owner = owner;
-            stack.Push(routine);
-        }
-
-        internal override bool KeepWaiting()
-        {
-            return !done;
+            this.routine = routine;
         }
 
         internal bool Ready
         {
-            get { return !done && frame != Time.frameCount && Host.now >= until - 1e-6 && (wait == null || !wait.KeepWaiting()); }
+            get { return !done && frame != Time.frameCount && Host.now >= until - 1e-6 && (wait == null || wait.done); }
         }
 
         internal void Step()
@@ -67,46 +40,32 @@ namespace UnityEngine
             wait = null;
             until = 0;
             frame = Time.frameCount;
-            while (!done && stack.Count > 0)
+            bool more;
+            try
             {
-                IEnumerator e = stack.Peek();
-                bool more;
-                try
-                {
-                    more = e.MoveNext();
-                }
-                catch (Exception ex)
-                {
-                    Debug.LogException(ex);
-                    break;
-                }
-                if (!more)
-                {
-                    stack.Pop();
-                    continue;
-                }
-                object y = e.Current;
-                IEnumerator nested = y as IEnumerator;
-                if (nested != null)
-                {
-                    stack.Push(nested);
-                    continue;
-                }
-                WaitForSeconds ws = y as WaitForSeconds;
-                if (ws != null)
-                {
-                    until = Host.now + ws.seconds;
-                    return;
-                }
-                wait = y as YieldInstruction;
-                Coroutine child = wait as Coroutine;
-                if (child != null && !child.done)
-                {
-                    child.waiter = this;
-                }
+                more = routine.MoveNext();
+            }
+            catch (Exception ex)
+            {
+                Debug.LogException(ex);
+                more = false;
+            }
+            if (!more)
+            {
+                Stop();
                 return;
             }
-            Stop();
+            // A WaitForSeconds waits its time, a Coroutine until it ends, anything else one frame.
+            WaitForSeconds ws = routine.Current as WaitForSeconds;
+            if (ws != null)
+            {
+                until = Host.now + ws.seconds;
+            }
+            wait = routine.Current as Coroutine;
+            if (wait != null && !wait.done)
+            {
+                wait.waiter = this;
+            }
         }
 
         internal void Stop()
@@ -116,7 +75,6 @@ namespace UnityEngine
                 return;
             }
             done = true;
-            stack.Clear();
             Coroutine w = waiter;
             waiter = null;
             if (w != null && !w.done && w.wait == this)

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: the host's frame loop (messages by name, coroutines, end-of-frame destroys), run by tests and the example.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -105,11 +104,7 @@ namespace UnityEngine
                 if (!c.started)
                 {
                     c.started = true;
-                    IEnumerator routine = Send(c, Start) as IEnumerator;
-                    if (routine != null && c is MonoBehaviour)
-                    {
-                        ((MonoBehaviour)c).StartCoroutine(routine);
-                    }
+                    Send(c, Start);
                     if (!Live(c))
                     {
                         continue;
