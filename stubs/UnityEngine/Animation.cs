@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: legacy Animation holds its clip states and advances them by game time; nothing is posed.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -22,11 +21,10 @@ namespace UnityEngine
         public float length { get; } = 1f;
     }
 
-    [Serializable]
     public sealed class AnimationState
     {
-        internal string name;
-        internal AnimationClip clip;
+        internal readonly string name;
+        internal readonly AnimationClip clip;
         internal bool enabled;
         public float speed { get; set; } = 1f;
         public float time { get; internal set; }

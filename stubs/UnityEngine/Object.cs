@@ -1,9 +1,7 @@
 // Stand-in for the Unity engine: UnityEngine.Object with Unity's null rules, Destroy, Instantiate and the object searches.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 
 #pragma warning disable SYSLIB0050
 
@@ -166,7 +164,7 @@ namespace UnityEngine
             {
                 if (pair.Key is Component && !(pair.Key is Transform))
                 {
-                    CopyFields(pair.Key, pair.Value, map, 0);
+                    CopyFields((Component)pair.Key, (Component)pair.Value, map);
                     Behaviour b = pair.Key as Behaviour;
                     if (b != null)
                     {
@@ -238,80 +236,24 @@ namespace UnityEngine
             return fieldCache[t] = l.ToArray();
         }
 
-        static void CopyFields(object from, object to, Dictionary<Object, Object> map, int depth)
+        // Values, strings and object references are copied, references into the copied tree pointing at their copies;
+        // other references (lists, arrays, plain classes) stay as the new component's constructor made them.
+        static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
         {
             foreach (FieldInfo f in Fields(from.GetType()))
             {
-                bool ok;
-                object v = CopyValue(f.GetValue(from), map, depth, out ok);
-                if (ok)
+                object v = f.GetValue(from);
+                Object o = v as Object;
+                Object copy;
+                if (o != null && map.TryGetValue(o, out copy))
+                {
+                    f.SetValue(to, copy);
+                }
+                else if (v == null || o != null || v is string || v.GetType().IsValueType)
                 {
                     f.SetValue(to, v);
                 }
             }
-        }
-
-        static object CopyValue(object v, Dictionary<Object, Object> map, int depth, out bool ok)
-        {
-            ok = true;
-            if (v == null || v is string || v.GetType().IsValueType)
-            {
-                return v;
-            }
-            Object o = v as Object;
-            if (o != null)
-            {
-                Object m;
-                return map.TryGetValue(o, out m) ? m : o;
-            }
-            Type t = v.GetType();
-            ok = false;
-            if (depth > 7)
-            {
-                return null;
-            }
-            Array a = v as Array;
-            if (a != null)
-            {
-                if (a.Rank != 1)
-                {
-                    return null;
-                }
-                Array r = Array.CreateInstance(t.GetElementType(), a.Length);
-                for (int i = 0; i < a.Length; i++)
-                {
-                    r.SetValue(CopyValue(a.GetValue(i), map, depth + 1, out ok), i);
-                    if (!ok)
-                    {
-                        return null;
-                    }
-                }
-                ok = true;
-                return r;
-            }
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
-            {
-                IList r = (IList)Activator.CreateInstance(t);
-                foreach (object e in (IList)v)
-                {
-                    r.Add(CopyValue(e, map, depth + 1, out ok));
-                    if (!ok)
-                    {
-                        return null;
-                    }
-                }
-                ok = true;
-                return r;
-            }
-            if ((t.Attributes & TypeAttributes.Serializable) != 0 && t.Assembly != typeof(object).Assembly && !(v is Delegate))
-            {
-                object r = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
-                    ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
-                CopyFields(v, r, map, depth + 1);
-                ok = true;
-                return r;
-            }
-            return null;
         }
     }
 }
