@@ -3,7 +3,7 @@ namespace UnityEngine
 {
     public static class Mathf
     {
-        public const float PI = 3.14159274f;
+        public const float PI = (float)System.Math.PI;
         internal const float Deg2Rad = PI / 180f;
         internal const float Rad2Deg = 180f / PI;
 

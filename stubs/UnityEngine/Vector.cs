@@ -129,7 +129,8 @@ namespace UnityEngine
 
         public static bool operator ==(Vector3 a, Vector3 b)
         {
-            return (a - b).sqrMagnitude < 9.99999944E-11f;
+            // Equal within 1e-5.
+            return (a - b).sqrMagnitude < 1e-5f * 1e-5f;
         }
 
         public static bool operator !=(Vector3 a, Vector3 b)
