@@ -157,7 +157,6 @@ namespace UnityEngine
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
             GameObject dst = CloneTree(src, map, null);
             dst.name = src.name + "(Clone)";
-            dst.transform.localScale = src.transform.localScale;
             dst.transform.position = placed ? position : src.transform.position;
             dst.transform.rotation = placed ? rotation : src.transform.rotation;
             foreach (KeyValuePair<Object, Object> pair in map)

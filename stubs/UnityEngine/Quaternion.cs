@@ -83,11 +83,8 @@ namespace UnityEngine
             Vector3 rx = Vector3.Cross(Vector3.up, fz).normalized;
             if (rx == Vector3.zero)
             {
+                // Looking straight up or down: the right axis less its part along fz, never zero.
                 rx = (Vector3.right - fz * fz.x).normalized;
-                if (rx == Vector3.zero)
-                {
-                    rx = Vector3.Cross(Vector3.up, fz).normalized;
-                }
             }
             Vector3 uy = Vector3.Cross(fz, rx);
             float trace = rx.x + uy.y + fz.z;
