@@ -6,7 +6,6 @@ namespace UnityEngine
     public enum WrapMode
     {
         Default = 0,
-        Once = 1,
         Loop = 2,
         ClampForever = 8
     }
@@ -122,7 +121,7 @@ namespace UnityEngine
                     continue;
                 }
                 s.time += Time.deltaTime * s.speed;
-                if ((s.wrapMode == WrapMode.Default || s.wrapMode == WrapMode.Once) && s.time >= s.length)
+                if (s.wrapMode == WrapMode.Default && s.time >= s.length)
                 {
                     s.enabled = false;
                     s.time = 0f;

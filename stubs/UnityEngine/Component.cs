@@ -9,10 +9,6 @@ namespace UnityEngine
         internal bool awoken;
         internal bool started;
 
-        public Component()
-        {
-        }
-
         public GameObject gameObject
         {
             get { return go; }
