@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: legacy Animation holds its clip states and advances them by game time; nothing is posed.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -7,7 +6,6 @@ namespace UnityEngine
     public enum WrapMode
     {
         Default = 0,
-        Once = 1,
         Loop = 2,
         ClampForever = 8
     }
@@ -19,18 +17,17 @@ namespace UnityEngine
 
     public sealed class AnimationClip : Object
     {
-        public float length { get; set; } = 1f;
+        public float length { get; } = 1f;
     }
 
-    [Serializable]
     public sealed class AnimationState
     {
-        public string name { get; private set; }
-        public AnimationClip clip { get; private set; }
+        internal readonly string name;
+        internal readonly AnimationClip clip;
+        internal bool enabled;
         public float speed { get; set; } = 1f;
-        public float time { get; set; }
+        public float time { get; internal set; }
         public WrapMode wrapMode { get; set; }
-        public bool enabled { get; set; }
 
         internal AnimationState(AnimationClip clip, string name)
         {
@@ -124,7 +121,7 @@ namespace UnityEngine
                     continue;
                 }
                 s.time += Time.deltaTime * s.speed;
-                if ((s.wrapMode == WrapMode.Default || s.wrapMode == WrapMode.Once) && s.time >= s.length)
+                if (s.wrapMode == WrapMode.Default && s.time >= s.length)
                 {
                     s.enabled = false;
                     s.time = 0f;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: WWW reads local files and an AssetBundle reads its placeholder file; both finish on a later frame.
+// Stand-in for the Unity engine: WWW reads local files and an AssetBundle reads its placeholder file; WWW and LoadAsync finish on a later frame.
 // Placeholder lines: `name`, `name = Component, Component`, `name = Type {json fields}`, `name/child/... = Component`.
 using System;
 using System.Collections.Generic;
@@ -6,17 +6,17 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public sealed class WWW : YieldInstruction, IDisposable
+    public sealed class WWW
     {
         readonly int frame = Time.frameCount;
+        readonly string path;
         readonly byte[] data;
         readonly string failure;
         AssetBundle bundle;
 
         public WWW(string url)
         {
-            this.url = url;
-            string path = Uri.UnescapeDataString(url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? url.Substring(7) : url);
+            path = Uri.UnescapeDataString(url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? url.Substring(7) : url);
             if (File.Exists(path))
             {
                 data = File.ReadAllBytes(path);
@@ -27,16 +27,9 @@ namespace UnityEngine
             }
         }
 
-        public string url { get; private set; }
-
         public bool isDone
         {
             get { return Time.frameCount > frame; }
-        }
-
-        public float progress
-        {
-            get { return isDone ? 1f : 0f; }
         }
 
         public string error
@@ -44,24 +37,13 @@ namespace UnityEngine
             get { return isDone ? failure : null; }
         }
 
-        public byte[] bytes
-        {
-            get { return data ?? new byte[0]; }
-        }
-
-        public string text
-        {
-            get { return new TextAsset { data = bytes }.text; }
-        }
-
         public AssetBundle assetBundle
         {
             get
             {
-                if (bundle == null && data != null && url.EndsWith(".assetbundle", StringComparison.OrdinalIgnoreCase))
+                if (bundle == null && data != null && path.EndsWith(".assetbundle", StringComparison.OrdinalIgnoreCase))
                 {
-                    bundle = new AssetBundle(text);
-                    bundle.name = Path.GetFileNameWithoutExtension(url);
+                    bundle = AssetBundle.FromBytes(data, path);
                 }
                 return bundle;
             }
@@ -69,11 +51,6 @@ namespace UnityEngine
 
         public void Dispose()
         {
-        }
-
-        internal override bool KeepWaiting()
-        {
-            return !isDone;
         }
     }
 
@@ -112,16 +89,17 @@ namespace UnityEngine
 
         public static AssetBundle CreateFromFile(string path)
         {
-            if (!File.Exists(path))
-            {
-                return null;
-            }
-            AssetBundle b = new AssetBundle(new TextAsset { data = File.ReadAllBytes(path) }.text);
+            return File.Exists(path) ? FromBytes(File.ReadAllBytes(path), path) : null;
+        }
+
+        internal static AssetBundle FromBytes(byte[] data, string path)
+        {
+            AssetBundle b = new AssetBundle(new TextAsset { data = data }.text);
             b.name = Path.GetFileNameWithoutExtension(path);
             return b;
         }
 
-        public bool Contains(string name)
+        bool Contains(string name)
         {
             return !destroyed && name != null && entries.ContainsKey(name);
         }
@@ -131,7 +109,7 @@ namespace UnityEngine
             return Load(name, typeof(Object));
         }
 
-        public Object Load(string name, Type type)
+        Object Load(string name, Type type)
         {
             type = type ?? typeof(Object);
             if (!Contains(name))
@@ -197,19 +175,13 @@ namespace UnityEngine
 
         public void Unload(bool unloadAllLoadedObjects)
         {
-            if (unloadAllLoadedObjects)
-            {
-                foreach (Object o in loaded.Values)
-                {
-                    DestroyNow(o);
-                }
-            }
+            // The loaded assets stay (src only unloads with false).
             loaded.Clear();
             DestroyNow(this);
         }
     }
 
-    public sealed class AssetBundleRequest : AsyncOperation
+    public sealed class AssetBundleRequest
     {
         readonly int frame = Time.frameCount;
 
@@ -220,7 +192,7 @@ namespace UnityEngine
 
         public Object asset { get; private set; }
 
-        public override bool isDone
+        public bool isDone
         {
             get { return Time.frameCount > frame; }
         }
