@@ -89,6 +89,8 @@ namespace Game.Tests
 
 		[Theory]
 		[InlineData(false, null)]
+		[InlineData(false, "rc4-key")]
+		[InlineData(true, null)]
 		[InlineData(true, "rc4-key")]
 		public void MessagesComeBackFromTheServerToTheirHandler(bool h300, string key)
 		{
