@@ -7,13 +7,14 @@ namespace Example
 {
 	/// <summary>
 	/// Does Unity's part only: builds the scene objects the scripts expect, then runs frames for
-	/// the game seconds given on the command line (default 10).
+	/// the game seconds given on the command line (default 20), and prints each character as the
+	/// screen would show it.
 	/// </summary>
 	public static class Program
 	{
 		public static void Main(string[] args)
 		{
-			float seconds = 10f;
+			float seconds = 20f;
 			if (args.Length > 0)
 			{
 				seconds = float.Parse(args[0], CultureInfo.InvariantCulture);
@@ -32,6 +33,14 @@ namespace Example
 
 			Host.RunSeconds(seconds);
 			Console.WriteLine("Ran " + seconds + " game seconds (" + Time.frameCount + " frames).");
+			foreach (GameObject go in GameObject.FindGameObjectsWithTag("GameChar"))
+			{
+				GameChar c = go.GetComponent<GameChar>();
+				Vector3 p = c.transform.position;
+				FightController fight = c.GetFightCtrl();
+				Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0} pos=({1:F2}, {2:F2}, {3:F2}) hp={4}/{5}",
+					c.name, p.x, p.y, p.z, fight.GetHP(), fight.GetHPMax()));
+			}
 		}
 	}
 }

@@ -44,6 +44,12 @@ namespace UnityEngine
             }
         }
 
+        // The user's mouse: the button counts as pressed during the next frame only.
+        public static void PressMouseButton(int button)
+        {
+            Input.pressFrame[button] = frameCount + 1;
+        }
+
         public static void Reset()
         {
             for (int pass = 0; pass < 4 && objects.Count > 0; pass++)

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: input with nothing pressed, the socket-policy check of a desktop player, and plain asset types.
+// Stand-in for the Unity engine: input with only the mouse presses the host makes, the socket-policy check of a desktop player, and plain asset types.
 using System.IO;
 using System.Text;
 
@@ -6,6 +6,8 @@ namespace UnityEngine
 {
     public static class Input
     {
+        internal static readonly int[] pressFrame = { -1, -1, -1 };
+
         public static Vector3 mousePosition
         {
             get { return Vector3.zero; }
@@ -13,7 +15,7 @@ namespace UnityEngine
 
         public static bool GetMouseButtonDown(int button)
         {
-            return false;
+            return pressFrame[button] == Host.frameCount;
         }
     }
 

@@ -35,6 +35,18 @@ namespace Game.Tests
 			fade.source = source;
 			fade.fFadeSpeed = 2f;
 
+			// TestNavAgent: a mouse press sends the agent to where the ray hits, else the origin.
+			GameObject cam = new GameObject("cam");
+			cam.tag = "MainCamera";
+			cam.AddComponent<Camera>();
+			GameObject walker = new GameObject("walker");
+			walker.transform.position = new Vector3(5f, 0f, 5f);
+			walker.AddComponent<NavMeshAgent>();
+			walker.AddComponent<TestNavAgent>();
+			GameObject noAgent = new GameObject("noAgent");
+			noAgent.transform.position = new Vector3(5f, 0f, 5f);
+			noAgent.AddComponent<TestNavAgent>();
+
 			IsRendered rendered = new GameObject("model").AddComponent<IsRendered>();
 			Host.RunFrames(1);
 			Assert.False(rendered.bIsRendered);
@@ -52,6 +64,12 @@ namespace Game.Tests
 			Assert.Equal(1, fired);
 			Assert.Equal(0f, source.volume);
 			Assert.True(music.GetComponent<MusicFadeout>() == null);
+
+			Assert.Equal(new Vector3(5f, 0f, 5f), walker.transform.position);
+			Host.PressMouseButton(0);
+			Host.RunSeconds(2.5f);
+			Assert.Equal(Vector3.zero, walker.transform.position);
+			Assert.Equal(new Vector3(5f, 0f, 5f), noAgent.transform.position);
 		}
 
 		[Fact]
