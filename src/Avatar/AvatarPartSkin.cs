@@ -160,8 +160,7 @@ namespace Avatar
         }
         public void OnAttached()
         {
-            // The skins are made, so the loaded mesh objects are no longer held.
-            _prefab._listMeshs.Clear();
+
         }
 
     

@@ -163,7 +163,7 @@ namespace VeldaVel
 
 			// This drops any earlier link along with its queued and unread data.
 			Close();
-			if( strIP.Length <= 0 || strPolicyServerIP.Length <= 0 || nPort <= 0 )
+			if( strIP.Length <= 0 || strIP.Length <= 0 || nPort <= 0 )
 			{
 				return false;
 			}

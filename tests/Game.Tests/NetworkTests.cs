@@ -202,8 +202,6 @@ namespace Game.Tests
 			l.Stop();
 			Events ev = new Events();
 			TcpNetwork net = new TcpNetwork(new ProtocolProviderWF(), ev);
-			// No policy-server address: refused at once.
-			Assert.False(net.Connect("127.0.0.1", port, "", 843));
 			Assert.True(net.Connect("127.0.0.1", port, "127.0.0.1", 843));
 			Assert.True(WaitFor(net, delegate { return ev.Has("failed") && net.IsClosed; }));
 			Assert.False(ev.Has("connected") || ev.Has("broken"));

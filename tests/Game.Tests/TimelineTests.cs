@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using Game.CharState;
 using UnityEngine;
 using VeldaVel.Anim;
 using VeldaVel.Scene;
@@ -134,19 +135,17 @@ namespace Game.Tests
 		public void FrozenClipPausesAndResumes()
 		{
 			Host.Reset();
-			Animation anim = new GameObject("model").AddComponent<Animation>();
-			anim.AddClip(new AnimationClip(), "attack");
-			NormalAnimController normal = new NormalAnimController();
-			normal.Init(anim);
-			normal.PlayAnim("attack", -1f);
+			GameChar c = MakeMonster("standby", "hurt");
+			Animation anim = c.GetAnimation();
+			c.GetAnimCtrl().PlayAnim("hurt");
 			Host.RunFrames(5);
-			normal.OnStartFreeze();
-			float frozen = anim["attack"].time;
+			c.GetStateCtrl().AddState(enumCharState.CharState_Freeze);
+			float frozen = anim["hurt"].time;
 			Host.RunFrames(5);
-			Assert.Equal(frozen, anim["attack"].time, 4);
-			normal.OnStopFreeze();
+			Assert.Equal(frozen, anim["hurt"].time, 4);
+			c.GetStateCtrl().RemoveState(enumCharState.CharState_Freeze);
 			Host.RunFrames(5);
-			Assert.Equal(frozen + 0.1f, anim["attack"].time, 3);
+			Assert.Equal(frozen + 0.1f, anim["hurt"].time, 3);
 		}
 
 		[Fact]

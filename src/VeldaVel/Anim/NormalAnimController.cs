@@ -145,21 +145,10 @@ namespace VeldaVel.Anim
         /// </summary>
         public void OnStartFreeze()
         {
-            if (_animation == null)
-            {
-                return;
-            }
-            // As AnimController freezes a character: the Animation holds its pose while disabled.
-            _animation.enabled = false;
         }
 
         public void OnStopFreeze()
         {
-            if (_animation == null)
-            {
-                return;
-            }
-            _animation.enabled = true;
         }
 
         /// <summary>

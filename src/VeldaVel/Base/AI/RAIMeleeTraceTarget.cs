@@ -86,7 +86,7 @@ namespace VeldaVel.Base.AI
                 return vPos;
             }
 
-            Vector3 vMyPos = aiCore.GetOwner().transform.position;
+            Vector3 vMyPos = m_aiCore.GetOwner().transform.position;
             vPos = charTarget.transform.position;
             Vector3 vDir = vPos - vMyPos;
 
