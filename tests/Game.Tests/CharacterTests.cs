@@ -4,6 +4,7 @@ using UnityEngine;
 using VeldaVel.Base.AI;
 using VeldaVel.Events;
 using VeldaVel.Skill;
+using VeldaVel.Util;
 using Xunit;
 
 namespace Game.Tests
@@ -199,13 +200,17 @@ namespace Game.Tests
 			Assert.True(negX > 0 && posX > 0 && negZ > 0 && posZ > 0, negX + " " + posX + " " + negZ + " " + posZ);
 		}
 
-		// ChangeToAICore sets the AI core; a follow ended by an order leaves the character able to move.
+		// ChangeToAICore sets the AI core; a character from the char prefab follows through its
+		// NavMeshAgent; a follow ended by an order leaves the character able to move.
 		[Fact]
 		public void FollowEndedLeavesTheCharacterAbleToMove()
 		{
 			Host.Reset();
 			GameChar c = NewChar(GameCharCustom.enumCharCustomType.CharCustomType_RRPG, Vector3.zero, 1);
 			GameChar t = NewChar(GameCharCustom.enumCharCustomType.CharCustomType_RRPG, new Vector3(0, 0, 5), 1);
+			GameChar f = CharCreateUtil.CreateChar(new Vector3(0, 0, 11), GameCharCustom.enumCharCustomType.CharCustomType_RRPG).GetComponent<GameChar>();
+			f.ChangeToAICore();
+			f.FollowTarget(t.transform);
 			c.ChangeToAICore();
 			Assert.IsType<AICoreControl>(c.GetCoreCtrl());
 			c.FollowTarget(t.transform);
@@ -214,23 +219,31 @@ namespace Game.Tests
 			Host.RunSeconds(0.5f);
 			Near(new Vector3(1, 0, 0), c.transform.position, 0.001f);
 			Assert.False(c.GetMoveCtrl().IsMoving());
+			Host.RunSeconds(1.5f);
+			Assert.InRange(f.transform.position.z - 5f, 3.9f, 4.1f);
 		}
 
-		// Job 11: an attack order queued behind a round start runs at once, the fighter jumps back to
-		// its battle position and waits again.
+		// Job 11: an attack order queued behind a round start runs at once: the fighter walks to melee
+		// range, strikes the target (skill 1) and not a bystander, jumps back to its battle position
+		// and waits again.
 		[Fact]
 		public void RoundAttackOrderRunsBehindARoundStartAndJumpsBack()
 		{
 			Host.Reset();
-			SkillController.SetSkillFactory(null);
-			GameChar c = NewChar(GameCharCustom.enumCharCustomType.CharCustomType_RRPG, new Vector3(0, 0, 3), 1);
-			GameChar t = NewChar(GameCharCustom.enumCharCustomType.CharCustomType_RRPG_AI, new Vector3(0, 0, 4.5f), 2);
+			SkillController.SetSkillFactory(SkillFactory.Instance);
+			GameChar c = NewChar(GameCharCustom.enumCharCustomType.CharCustomType_RRPG, Vector3.zero, 1);
+			GameChar t = NewChar(GameCharCustom.enumCharCustomType.CharCustomType_RRPG_AI, new Vector3(0, 0, 4), 2);
+			GameChar bystander = NewChar(GameCharCustom.enumCharCustomType.CharCustomType_RRPG_AI, new Vector3(0, 0, -1.5f), 2);
 			RoundAICoreControl core = (RoundAICoreControl)c.GetCoreCtrl();
 			core.Cmd_BeginRound();
-			core.Cmd_Attack(0, t);
-			Assert.True(core.IsState(AIState.enumAIState.RAIState_MeleeAttackTarget));
-			Assert.False(core.HasNewOP());
-			Host.RunSeconds(0.4f);
+			core.Cmd_Attack(1, t);
+			core.Cmd_RoundEnd();
+			Assert.True(core.IsState(AIState.enumAIState.RAIState_MeleeTraceTarget));
+			Host.RunSeconds(0.5f);
+			Assert.True(c.transform.position.z > 2f);
+			Host.RunSeconds(1.5f);
+			Assert.True(t.GetFightCtrl().GetHP() < 100);
+			Assert.Equal(100, bystander.GetFightCtrl().GetHP());
 			Near(Vector3.zero, c.transform.position, 0.001f);
 			Assert.True(core.IsState(AIState.enumAIState.RAIState_Idle));
 		}

@@ -401,7 +401,7 @@ namespace VeldaVel.Base.AI
             m_charTarget = charTar;
             _skillID = skillID;
 
-            ChangeState(AIState.enumAIState.RAIState_MeleeAttackTarget);
+            ChangeState(AIState.enumAIState.RAIState_MeleeTraceTarget);
         }
 
         public void StayAttackTarget(object skillID, GameChar cTarget)
