@@ -125,6 +125,16 @@ namespace Game.Tests
 			Host.RunFrames(1);
 			Assert.Same(ga, c.obj);
 			Assert.True(ga.activeSelf);
+
+			// The local-prefab pool hands out clones at once and reuses one given back.
+			string local = "Prefabs/Models/monster";
+			GameObject la = Decoreate_ResPool.LocalRes_Instantiate(local, 2);
+			GameObject lb = Decoreate_ResPool.LocalRes_Instantiate(local, 2);
+			Assert.NotNull(la);
+			Assert.NotNull(lb);
+			Assert.NotSame(la, lb);
+			GPoolMgr.It.PoolDestroy(local, lb);
+			Assert.Same(lb, Decoreate_ResPool.LocalRes_Instantiate(local, 2));
 		}
 
 		[Fact]

@@ -7,7 +7,7 @@ namespace VeldaVel.Res
 		public Decoreate_ResPool(){}
 
 		static public UnityEngine.GameObject LocalRes_Instantiate(string strPath ,int nPoolSize){
-			return null;
+			return GPoolMgr.It.InstantiateLocalPrefab(strPath, nPoolSize) as UnityEngine.GameObject;
 		}
 	}
 }

@@ -91,7 +91,7 @@ namespace VeldaVel.Res
         /// The first request loads the prefab and builds the pool; later requests only take from
         /// the pool, and nInitSize applies only that first time.
         /// </summary>
-        private Object InstantiateLocalPrefab(string strPath, int nInitSize)
+        public Object InstantiateLocalPrefab(string strPath, int nInitSize)
         {
             Object ret;
             if (TryPoolInstantiate(strPath, out ret))
