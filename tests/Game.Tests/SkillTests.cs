@@ -105,7 +105,11 @@ namespace Game.Tests
 			Assert.Equal(0.3f, hit.m_fDelay, 3);
 			Assert.Same(hit, noPrefire.GetActionQueued(1));
 			prefire.Cleanup();
-			noPrefire.Cleanup();
+
+			// Run by the caster, the no-prefire skill reports its id when it ends.
+			caster.GetSkillCtrl().AddSkill(noPrefire);
+			Host.RunSeconds(1f);
+			Assert.Equal(new object[] { 0 }, ((CharacterTests.TestOwner)caster.GetCharOwner()).posted.ToArray());
 		}
 
 		[Fact]

@@ -84,7 +84,9 @@ namespace VeldaVel.Skill
             SkillAction_SHitNoPrefire action = SkillUtil.CreateSkillAction<SkillAction_SHitNoPrefire>();
             SetActionTime(action, nodeAction);
             action.m_strAnim = GetParam<string>(nodeAction, StringDefine.PARAM_ANIM, string.Empty);
-            return NewSkill(action);
+            Skill skill = NewSkill(action);
+            skill.SetSkillID((int)uSkillID);
+            return skill;
         }
 
         public SkillAction_SHit CreateServerSkillActionHit(Skill skill, UInt32 uSkillID)
