@@ -22,6 +22,7 @@ namespace Game.Tests
 		{
 			public int deaths;
 			public List<object> posted = new List<object>();
+			public List<object> hits = new List<object>();
 
 			public void OnInitOver() { }
 			public Transform GetModelParent() { return null; }
@@ -29,7 +30,7 @@ namespace Game.Tests
 			public void OnModelAttached(Transform model) { }
 			public Vector3 GetCharBattlePos() { return Vector3.zero; }
 			public void PreSkill(object skillID, object ret) { }
-			public void OnSkillHit(object skillID) { }
+			public void OnSkillHit(object skillID) { hits.Add(skillID); }
 			public void PostSkill(object skillID) { posted.Add(skillID); }
 			public void OnDead() { deaths++; }
 			public float GetAttackRange() { return 1.5f; }

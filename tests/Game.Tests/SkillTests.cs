@@ -1,6 +1,9 @@
 using Game.CharState;
 using UnityEngine;
+using VeldaVel.Res;
 using VeldaVel.Skill;
+using VeldaVel.Struct;
+using VeldaVel.Util;
 using Xunit;
 
 namespace Game.Tests
@@ -110,6 +113,26 @@ namespace Game.Tests
 			caster.GetSkillCtrl().AddSkill(noPrefire);
 			Host.RunSeconds(1f);
 			Assert.Equal(new object[] { 0 }, ((CharacterTests.TestOwner)caster.GetCharOwner()).posted.ToArray());
+		}
+
+		// A throw that is the skill's last action still reports its hit when the fly effect lands.
+		[Fact]
+		public void ThrowAsTheLastActionStillLandsItsHit()
+		{
+			Begin();
+			GameChar caster = MakeChar(Vector3.zero, 1);
+			GameChar enemy = MakeChar(new Vector3(0, 0, 4f), 0);
+			new GameObject("app").AddComponent<CommonTaskDriver>();
+			Skill skill = Singleton<SimpleObjectPool>.It.Create<Skill>();
+			skill.Init();
+			skill.SetSkillID(7);
+			SkillAction_Throw toss = SkillUtil.CreateSkillAction<SkillAction_Throw>();
+			toss.cTarget = enemy;
+			skill.AddAction(toss);
+			caster.GetSkillCtrl().AddSkill(skill);
+			Host.RunSeconds(1f);
+			Assert.False(caster.GetSkillCtrl().IsDoingSkill());
+			Assert.Equal(new object[] { 7 }, ((CharacterTests.TestOwner)caster.GetCharOwner()).hits.ToArray());
 		}
 
 		[Fact]

@@ -11,6 +11,11 @@ namespace VeldaVel.Skill
         public string strHitEffect = "hit";
         public string strHitSound = "";
 
+        // Taken when the throw starts: the skill may have ended and let go of its caster by the
+        // time the fly effect lands.
+        GameChar m_caster;
+        object m_skillID;
+
         public SkillAction_Throw(  )
         {
         }
@@ -28,7 +33,9 @@ namespace VeldaVel.Skill
                 return;
             }
 
-            BaseFlyEffect eff = skill.GetChar().GetEffectCtrl().PlayFlyEffect( strFlyEffect, "Bip001 R Hand", cTarget, "Bip001", 20f );
+            m_caster = skill.GetChar();
+            m_skillID = skill.GetSkillID();
+            BaseFlyEffect eff = m_caster.GetEffectCtrl().PlayFlyEffect( strFlyEffect, "Bip001 R Hand", cTarget, "Bip001", 20f );
             if ( eff != null )
             {
                 // Keeps this action referenced until the fly effect reports its hit; OnFlyHit
@@ -44,13 +51,12 @@ namespace VeldaVel.Skill
         void OnFlyHit( object arg )
         {
             Free();
-            Skill skill = (Skill)arg;
             if ( cTarget == null )
             {
                 return;
             }
 
-            skill.GetChar().GetCharOwner().OnSkillHit( skill.GetSkillID() );
+            m_caster.GetCharOwner().OnSkillHit( m_skillID );
         }
     }
 }
