@@ -238,8 +238,9 @@ namespace Game.Tests
 			RoundAICoreControl core = (RoundAICoreControl)c.GetCoreCtrl();
 			core.Cmd_BeginRound();
 			core.Cmd_Attack(1, t);
-			core.Cmd_RoundEnd();
 			Assert.True(core.IsState(AIState.enumAIState.RAIState_MeleeTraceTarget));
+			Assert.False(core.HasNewOP());
+			core.Cmd_RoundEnd();
 			Host.RunSeconds(0.5f);
 			Assert.True(c.transform.position.z > 2f);
 			Host.RunSeconds(1.5f);
