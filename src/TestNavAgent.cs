@@ -15,12 +15,11 @@ public class TestNavAgent : MonoBehaviour {
 	void Update () {
         if (Input.GetMouseButtonDown(0))
         {
-            // When the ray misses, the click position falls back to the origin, so the agent heads
-            // there.
-            Vector3 clikcPosition = GetClickPosition();
+            // When the ray misses, the agent keeps its current course.
+            Vector3 clikcPosition;
 
             NavMeshAgent agenInst = GetComponent<NavMeshAgent>();
-            if (agenInst)
+            if (GetClickPosition(out clikcPosition) && agenInst)
             {
                 agenInst.SetDestination(clikcPosition);
             }
@@ -32,16 +31,17 @@ public class TestNavAgent : MonoBehaviour {
 		return Camera.main.ScreenPointToRay (Input.mousePosition);
 	}
 
-	Vector3 GetClickPosition()
+	bool GetClickPosition(out Vector3 clickPosition)
 	{
 		Ray ray = BuildRayFromMouse ();
 		
 		RaycastHit rayHit;
 		
-		// Only hits within 10 units of the camera count.
-		if (Physics.Raycast (ray, out rayHit, 10.0f)) {			
-			return rayHit.point;
+		if (Physics.Raycast (ray, out rayHit, 10000.0f)) {			
+			clickPosition = rayHit.point;
+			return true;
 		}			
-		return new Vector3 (0, 0, 0);
+		clickPosition = Vector3.zero;
+		return false;
 	}
 }

@@ -35,7 +35,7 @@ namespace Game.Tests
 			fade.source = source;
 			fade.fFadeSpeed = 2f;
 
-			// TestNavAgent: a mouse press sends the agent to where the ray hits, else the origin.
+			// TestNavAgent: a mouse press sends the agent to where the ray hits; a miss leaves it where it is.
 			GameObject cam = new GameObject("cam");
 			cam.tag = "MainCamera";
 			cam.AddComponent<Camera>();
@@ -68,7 +68,7 @@ namespace Game.Tests
 			Assert.Equal(new Vector3(5f, 0f, 5f), walker.transform.position);
 			Host.PressMouseButton(0);
 			Host.RunSeconds(2.5f);
-			Assert.Equal(Vector3.zero, walker.transform.position);
+			Assert.Equal(new Vector3(5f, 0f, 5f), walker.transform.position);
 			Assert.Equal(new Vector3(5f, 0f, 5f), noAgent.transform.position);
 		}
 
