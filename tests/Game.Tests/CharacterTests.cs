@@ -248,6 +248,22 @@ namespace Game.Tests
 			Assert.Equal(100, bystander.GetFightCtrl().GetHP());
 			Near(Vector3.zero, c.transform.position, 0.001f);
 			Assert.True(core.IsState(AIState.enumAIState.RAIState_Idle));
+
+			// A chase state entered again times out afresh, not on its first frame.
+			core.AttackTarget(t.gameObject);
+			AIState chase = AIState.CreateAIState(core, AIState.enumAIState.RAIState_MeleeTraceTarget);
+			for (int i = 0; i < 2; i++)
+			{
+				chase.OnEnter();
+				chase.Update();
+				Assert.True(core.IsState(AIState.enumAIState.RAIState_Idle));
+				for (int f = 0; f < 50; f++)
+				{
+					chase.Update();
+				}
+				Assert.True(core.IsState(AIState.enumAIState.RAIState_MeleeAttackTarget));
+				core.ChangeState(AIState.enumAIState.RAIState_Idle);
+			}
 		}
 
 		// A round character hit in combat-wait loses HP, leaves the freeze and obeys a move order.

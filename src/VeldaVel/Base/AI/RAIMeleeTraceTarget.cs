@@ -25,6 +25,7 @@ namespace VeldaVel.Base.AI
 
         public override void OnEnter()
         {
+            _fTimeOut = 1;
         }
 
         public override void OnLeave()
@@ -33,8 +34,8 @@ namespace VeldaVel.Base.AI
         }
 
         /// <summary>
-        /// Seconds left before the chase gives up and attacks anyway; -1 turns the timeout off. The
-        /// field is never reset on OnEnter, so a reused instance keeps what is left.
+        /// Seconds left before the chase gives up and attacks anyway; -1 turns the timeout off. Each
+        /// entry starts it again.
         /// </summary>
         float _fTimeOut = 1;
 
@@ -62,7 +63,7 @@ namespace VeldaVel.Base.AI
                 {
                     aiCore.GetMoveCtrl().Stop();
                     aiCore.ChangeState(AIState.enumAIState.RAIState_MeleeAttackTarget);
-                    // Set to 0 so a later entry times out on its first frame.
+                    // Stays at 0 until the next entry starts the timer again.
                     _fTimeOut = 0;
                     return;
                 }
