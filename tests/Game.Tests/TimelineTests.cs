@@ -156,7 +156,18 @@ namespace Game.Tests
 			float t0 = Time.time;
 			SceneEventHandler.It.RegisterHandler("note", delegate(ITEvent e, object arg) { fired.Add(Time.time - t0); });
 			BaseSAnimController scene = SceneController.It.sceneAnim;
-			scene.PlayAnim(Load("<root totaltime=\"0.2\"><frame time=\"0.05\"><note note=\"n\"/></frame></root>"), true);
+			SAnimConfig cfg = Load("<root totaltime=\"0.2\"><frame time=\"0.05\"><note note=\"n\"/></frame></root>");
+			// Played once first, the same config then asked to loop loops.
+			scene.PlayAnim(cfg, false);
+			for (int i = 0; i < 15; i++)
+			{
+				Host.RunFrames(1);
+				SceneController.It.Update();
+			}
+			Assert.False(scene.IsPlaying());
+			fired.Clear();
+			t0 = Time.time;
+			scene.PlayAnim(cfg, true);
 			for (int i = 0; i < 25; i++)
 			{
 				Host.RunFrames(1);

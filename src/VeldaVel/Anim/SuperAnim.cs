@@ -53,9 +53,9 @@ namespace VeldaVel.Anim
             //used config donot reset when loop
             if (config == _config)
             {
-                // Restarting the same config as a loop is ignored, so a looping anim called every
-                // tick is not restarted from zero.
-                if (bLoop)
+                // Restarting the same config as a loop while it loops is ignored, so a looping anim
+                // called every tick is not restarted from zero.
+                if (bLoop && _bLoop)
                 {
                     return;
                 }
