@@ -197,6 +197,7 @@ public class AnimController
 			anim = "ready";
 			break;
 		case enumStateAnim.StateAnim_Walking:
+		case enumStateAnim.StateAnim_Running:
 			anim = "run";
 			break;
 		case enumStateAnim.StateAnim_BeAttackFreeze:
