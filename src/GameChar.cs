@@ -471,6 +471,10 @@ public class GameChar : MonoBehaviour {
     // GC申请释放 生命周期的出口函数
     public void OnDestroy()
     {
+        // A character destroyed before Init has no controllers to clean up.
+        if( m_ctrlEffect == null ) {
+            return;
+        }
         // 清理特效
         this.m_ctrlEffect.ClearAll();
         // 清理其它角色的承受技能
