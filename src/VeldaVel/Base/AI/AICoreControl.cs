@@ -136,8 +136,8 @@ namespace VeldaVel.Base.AI
 
         public float GetTraceTimeOut()
         {
-            // Returns the value from the speciality, not the value stored by SetTraceTimeOut.
-            return m_speciality.fTraceTimeout;
+            // The value stored by SetTraceTimeOut, or the speciality's until one is set.
+            return m_fTraceTimeOut != -1f ? m_fTraceTimeOut : m_speciality.fTraceTimeout;
         }
 
         public override void ChangeState(AIState.enumAIState aiIn)
@@ -266,7 +266,7 @@ namespace VeldaVel.Base.AI
             AIStateTraceTarget attackState = m_aiState as AIStateTraceTarget;
             if (attackState == null)
                 return;
-            // The timeout comes from the speciality's fTraceTimeout, which defaults to 2 s.
+            // The timeout set with SetTraceTimeOut, else the speciality's fTraceTimeout (2 s by default).
             attackState.SetTimeOut(GetTraceTimeOut());
         }
 

@@ -33,7 +33,7 @@ namespace VeldaVel.Base.AI
         private GameChar m_charTarget;
         private COperCmdQueue m_queueOPCmd = new COperCmdQueue();
         /// <summary>
-        /// Stored by SetTraceTimeOut, but GetTraceTimeOut reads the speciality instead.
+        /// Stored by SetTraceTimeOut; until then GetTraceTimeOut reads the speciality.
         /// </summary>
         private float m_fTraceTimeOut = -1.0f;
 
@@ -112,11 +112,11 @@ namespace VeldaVel.Base.AI
         }
 
         /// <summary>
-        /// Returns the speciality's value, not m_fTraceTimeOut.
+        /// Returns m_fTraceTimeOut once set, else the speciality's value.
         /// </summary>
         public float GetTraceTimeOut()
         {
-            return m_speciality.fTraceTimeout;
+            return m_fTraceTimeOut != -1.0f ? m_fTraceTimeOut : m_speciality.fTraceTimeout;
         }
 
         /// <summary>
@@ -241,8 +241,7 @@ namespace VeldaVel.Base.AI
             if (ATState == null)
                 return;
 
-            // The timeout comes from the speciality, so a value set with SetTraceTimeOut does not
-            // apply here.
+            // The timeout set with SetTraceTimeOut, else the speciality's.
             ATState.SetTimeOut(GetTraceTimeOut());
         }
 
