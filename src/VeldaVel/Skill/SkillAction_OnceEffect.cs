@@ -15,7 +15,7 @@ namespace VeldaVel.Skill
 		public override void spoCleanup()
 		{
 			m_strEffect	=	string.Empty;
-			m_strBind	=	string.Empty;
+			m_strBind	=	"Bip01";
 			m_bFollow	=	true;
 
 			base.spoCleanup();
