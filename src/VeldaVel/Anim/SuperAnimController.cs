@@ -59,8 +59,12 @@ namespace VeldaVel.Anim
         /// <param name="fTime"></param>
         public void PlaySuperAnim(string anim, float fTime)
         {
-            // The name goes to _sac unchanged, without the model path.
-            _sac.PlayAnim(anim, false);
+            // The name takes the model path, as in implPlayAnim; a started anim is the once anim.
+            if (_sac.PlayAnim(MakeAnimName(anim), false))
+            {
+                _bOnceAnim = true;
+                _bNormalAnim = false;
+            }
         }
 
         /// <summary>
