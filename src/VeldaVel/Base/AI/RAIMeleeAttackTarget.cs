@@ -40,7 +40,8 @@ namespace VeldaVel.Base.AI
 
         public override void OnLeave()
         {
-
+            // Leaving mid jump-back (a hit freeze, say) must not leave the facing locked.
+            aiCore.GetMoveCtrl().SetChangeDir(true);
         }
 
         public override void Update()
