@@ -655,7 +655,7 @@ public class GameChar : MonoBehaviour {
                     modelObj = mesh1.gameObject;
                     MeshFilter meshFilter = mesh1.GetComponent<MeshFilter>();
                     if( meshFilter != null ) {
-                        m_modelBounds = meshFilter.mesh.bounds;
+                        m_modelBounds = meshFilter.sharedMesh.bounds;
                     }
                 }
             }

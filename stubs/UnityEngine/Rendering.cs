@@ -60,6 +60,11 @@ namespace UnityEngine
         {
             get { return m != null ? m : m = new Mesh(); }
         }
+
+        public Mesh sharedMesh
+        {
+            get { return mesh; }
+        }
     }
 
     public class Renderer : Component
