@@ -177,6 +177,12 @@ namespace Avatar
 
             for (int i = 0; i < aSkins.Length; i++)
             {
+                // A skin whose mesh failed to load is skipped, past its materials too.
+                if (aSkins[i] == null)
+                {
+                    iMaterial += aSubMeshs[i].materialNames.Length;
+                    continue;
+                }
                 Transform tranSkin = aSkins[i].transform;
                 tranSkin.parent = _tranSkeleton;
                 tranSkin.localPosition = Vector3.zero;

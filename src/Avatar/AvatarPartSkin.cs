@@ -37,6 +37,13 @@ namespace Avatar
             List<SkinnedMeshRenderer> l = new List<SkinnedMeshRenderer>();
             foreach (GameObject mesh in _prefab._listMeshs)
             {
+                // A mesh that failed to load keeps its place as null, so skin i still matches
+                // sub-mesh i.
+                if (mesh == null)
+                {
+                    l.Add(null);
+                    continue;
+                }
                 GameObject meshGo = ((UnityEngine.Object)UnityEngine.Object.Instantiate(mesh)) as GameObject;
                 _listSkins.Add(meshGo);
 

@@ -117,6 +117,14 @@ namespace Game.Tests
 			Assert.Same(body, SkinOn(skeleton, "spine"));
 			Assert.Equal(2, skeleton.gameObject.GetComponentsInChildren<SkinnedMeshRenderer>().Length);
 			Assert.Same(sword, hand.GetChild(0));
+
+			// A part whose bundle lacks its first mesh still puts on the second, with its own bones
+			// and material.
+			a.LoadAvatarPart("body", "tests/Game.Tests/Data/body_nomesh0.assetbundle");
+			Host.RunFrames(10);
+			SkinnedMeshRenderer second = SkinOn(skeleton, "hand_r");
+			Assert.Equal(3, second.bones.Length);
+			Assert.Equal("material1", second.sharedMaterials[0].name);
 		}
 	}
 }
