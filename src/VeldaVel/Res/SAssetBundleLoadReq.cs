@@ -139,7 +139,9 @@ namespace VeldaVel.Res
 			}
 			Log.Log.Asset.Print("Res:{0} depends:{1}", asset.name, _nDependReq);
 			_deps.Clear();
-			for(int i =0; i<_nDependReq; i ++){
+			// The list, not the count, bounds the loop: a dependency that notifies inside the loop
+			// lowers the count.
+			for(int i =0; i<asset.dependencise.Count; i ++){
 				string strDep = asset.dependencise[i].path;
 				
 				Log.Log.Asset.Print(" dep:{0}", strDep);
