@@ -34,11 +34,12 @@ namespace VeldaVel.Res
 		public DependFile(){}
 		
 		/// <summary>
-		/// The depended-upon set is kept when the tables are cleared.
+		/// The depended-upon set is cleared with the tables.
 		/// </summary>
 		public void Reset(){
 			_data.Clear();
 			_dataEx.Clear();
+			_beDepended.Clear();
 		}
 		
 		/// <summary>
@@ -89,13 +90,25 @@ namespace VeldaVel.Res
 				_dataEx[pair.Key] = a;
 				Log.Log.Asset.Print("{0} deps:{1}" , pair.Key , deps);
 			}
-			// After this, SaveToFile writes only data loaded since the last MakeEx.
+			// SaveToFile writes the named lists, not this raw data.
 			_data.Clear();
 		}
 		
 		public void SaveToFile(string fn){
 			try{
-				string data = JsonMapper.ToJson(_data);
+				// The raw data is dropped once loaded, so the entries are rebuilt from the named lists.
+				Dictionary<string, DFAsset> all = new Dictionary<string, DFAsset>();
+				foreach(KeyValuePair<string,DFAssetEx> pair in _dataEx){
+					DFAsset a = new DFAsset();
+					if(pair.Value.dependencise != null){
+						a.deps = new List<string>();
+						for(int i =0; i<pair.Value.dependencise.Count; i ++){
+							a.deps.Add(pair.Value.dependencise[i].path);
+						}
+					}
+					all[pair.Key] = a;
+				}
+				string data = JsonMapper.ToJson(all);
 				StreamWriter file = new StreamWriter(fn, false, Encoding.UTF8);
 				file.Write(data);
 				file.Close();
