@@ -108,9 +108,9 @@ namespace VeldaVel.Res
 
             try
             {
-                // LoadTextFile turns read errors into an empty string, and empty text parses to
-                // true with no callbacks.
-                string content = LoadTextFile(filePath);
+                // Read errors throw here (LoadTextFile would turn them into empty text), so an
+                // unreadable file gives false.
+                string content = rawLoadTextFile(filePath);
                 bool tempret = ParseConfigText(content, callback, userData);
                 return tempret;
             }
@@ -316,6 +316,7 @@ namespace VeldaVel.Res
             FileStream f_data = new FileStream(strPath, FileMode.Open);
             BinaryReader br = new BinaryReader(f_data);
             Byte[] arrByte = br.ReadBytes((int)f_data.Length);
+            br.Close();
 
             r4.Decrypt(arrByte, arrByte.Length, 0);
 
@@ -369,8 +370,14 @@ namespace VeldaVel.Res
         private static void rawWriteTextFile(string path, string content)
         {
             StreamWriter streamWriter = new StreamWriter(path);
-            streamWriter.Write(content);
-            streamWriter.Close();
+            try
+            {
+                streamWriter.Write(content);
+            }
+            finally
+            {
+                streamWriter.Close();
+            }
         }
 
         /// <summary>
