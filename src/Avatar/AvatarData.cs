@@ -265,6 +265,11 @@ namespace Avatar
 
             for (int i = 0; i < node.ChildNodes.Count; i++)
             {              
+                // Comments are not parts.
+                if (node.ChildNodes[i].NodeType != XmlNodeType.Element)
+                {
+                    continue;
+                }
                 string attach_name = node.ChildNodes[i].Name;
                 string path = VeldaVel.Util.Xml.GetValue(node.ChildNodes[i], "");
                 path = path.Trim();
@@ -278,6 +283,11 @@ namespace Avatar
         {
             for (int i = 0; i < node.ChildNodes.Count; i++)
             {
+                // Comments are not presets.
+                if (node.ChildNodes[i].NodeType != XmlNodeType.Element)
+                {
+                    continue;
+                }
                 LoadPresent(node.ChildNodes[i]);
             }
         }

@@ -153,6 +153,12 @@ namespace Avatar
         public void OnMaterialLoaded(UnityEngine.Object asset, APSLoadParam param)
         {
             _iReqWaiting--;
+            // A failed load leaves the slot null.
+            if (asset == null)
+            {
+                UnityEngine.Debug.Log("skin material Load Error:"+_strUrl);
+                return;
+            }
             Material matLoaded = (Material)asset;
             // Each part works on its own copy of the material rather than the shared asset.
             Material mat = new Material(matLoaded);

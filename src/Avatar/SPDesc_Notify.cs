@@ -17,15 +17,14 @@ namespace Avatar
      
         public override void OnResNotify(UnityEngine.Object objLoaded)
         {         
-            // Exceptions thrown by the handler are swallowed, so a failure here neither logs nor
-            // undoes the waiting count.
+            // Exceptions thrown by the handler are logged; they do not undo the waiting count.
             try
             {
                 _part.OnDescLoaded(objLoaded);
             }
             catch (Exception e)
             {
-
+                Debug.LogException(e);
             }
         }
     }

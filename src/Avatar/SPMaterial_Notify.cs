@@ -19,15 +19,15 @@ namespace Avatar
         }
         public override void OnResNotify(UnityEngine.Object objLoaded)
         {         
-            // An exception here, such as a non-Material asset failing the cast, is discarded and
-            // the slot stays null.
+            // An exception here, such as a non-Material asset failing the cast, is logged and the
+            // slot stays null.
             try
             {
                 _part.OnMaterialLoaded(objLoaded,_param);
             }
             catch (Exception e)
             {
-
+                Debug.LogException(e);
             }
         }
     }

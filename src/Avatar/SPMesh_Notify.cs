@@ -18,15 +18,14 @@ namespace Avatar
         }
          public override void OnResNotify(UnityEngine.Object objLoaded)
         {         
-            // Exceptions are swallowed, so a bad mesh asset can leave its slot null without any
-            // message.
+            // Exceptions are logged; a bad mesh asset leaves its slot null.
             try
             {
                 _part.OnMeshLoaded(objLoaded,_param);
             }
             catch (Exception e)
             {
-
+                Debug.LogException(e);
             }
         }
     }
