@@ -37,6 +37,13 @@ namespace Avatar
             List<SkinnedMeshRenderer> l = new List<SkinnedMeshRenderer>();
             foreach (GameObject mesh in _prefab._listMeshs)
             {
+                // A mesh that failed to load keeps its place as null, so skin i still matches
+                // sub-mesh i.
+                if (mesh == null)
+                {
+                    l.Add(null);
+                    continue;
+                }
                 GameObject meshGo = ((UnityEngine.Object)UnityEngine.Object.Instantiate(mesh)) as GameObject;
                 _listSkins.Add(meshGo);
 
@@ -146,6 +153,12 @@ namespace Avatar
         public void OnMaterialLoaded(UnityEngine.Object asset, APSLoadParam param)
         {
             _iReqWaiting--;
+            // A failed load leaves the slot null.
+            if (asset == null)
+            {
+                UnityEngine.Debug.Log("skin material Load Error:"+_strUrl);
+                return;
+            }
             Material matLoaded = (Material)asset;
             // Each part works on its own copy of the material rather than the shared asset.
             Material mat = new Material(matLoaded);
