@@ -195,6 +195,9 @@ namespace Game.Tests
 		public void ShakeSwingsTheMainCameraBothWaysAndSettlesBack()
 		{
 			Host.Reset();
+			// Asked for with no main camera, a shake does nothing.
+			CameraMgr.It.SetSystemCamera("main", null);
+			CameraShakeMgr.It.SetShakeInfo(1f, 0.5f, 2f, 0f, 0f, 0f, 0f);
 			Camera cam = MainCamera();
 			StartDriver();
 			cam.transform.position = new Vector3(1, 2, 3);
@@ -223,6 +226,13 @@ namespace Game.Tests
 			Assert.True(min < -0.3f && max > 0.2f, "min " + min + " max " + max);
 			Assert.True(late < 0.15f);
 			Host.RunSeconds(0.2f);
+			Near(new Vector3(1, 2, 3), cam.transform.position);
+
+			// A new shake started mid-swing takes the old one's offset off the camera.
+			CameraShakeMgr.It.SetShakeInfo(1f, 0.5f, 2f, Mathf.PI / 2f, 0f, 0f, 0f);
+			Host.RunFrames(1);
+			CameraShakeMgr.It.SetShakeInfo(0.2f, 0f, 0f, 0f, 0.3f, 2f, 0f);
+			Host.RunSeconds(0.3f);
 			Near(new Vector3(1, 2, 3), cam.transform.position);
 		}
 

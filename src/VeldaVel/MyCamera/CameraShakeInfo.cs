@@ -54,6 +54,18 @@ namespace VeldaVel.MyCamera
             }
         }
 
+        /// <summary>
+        /// Ends the shake at once and takes its last offset off the camera.
+        /// </summary>
+        public void Stop()
+        {
+            if (_transform != null && !_bEnd)
+            {
+                CameraImpl.SetCameraPosition(_transform, _transform.position - _vOffset);
+                _bEnd = true;
+            }
+        }
+
         public bool IsEnd
         {
             get { return _bEnd; }

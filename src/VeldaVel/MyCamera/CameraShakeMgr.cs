@@ -41,9 +41,18 @@ namespace VeldaVel.MyCamera
         public void SetShakeInfo(float fLifeTime, float fAmpH, float fFreqH, float fPhaseH,
             float fAmpV, float fFreqV, float fPhaseV)
         {
-            // A new call replaces any running shakes. An axis is only shaken when its amplitude is
-            // positive. The shake moves the main camera of the moment.
+            // A new call replaces any running shakes, taking their offsets off the camera first. An
+            // axis is only shaken when its amplitude is positive. The shake moves the main camera
+            // of the moment; with no main camera nothing shakes.
+            foreach (CameraShakeInfo si in _shakeInfos)
+            {
+                si.Stop();
+            }
             _shakeInfos.Clear();
+            if (CameraMgr.It.GetMainCamera() == null)
+            {
+                return;
+            }
             _camera = CameraMgr.It.GetMainCamera().transform;
             if (fAmpH > 0.0f)
             {
