@@ -189,6 +189,13 @@ namespace Game.Tests
 			CameraMgr.It.ChangeCamera("main", "rotateto");
 			Host.RunSeconds(0.6f);
 			Near(new Vector3(0, 0, -8), cam.transform.position);
+
+			// Between points that lie in different directions from the origin the move is straight.
+			cam.transform.position = new Vector3(10, 0, 0);
+			moveTo.Init(new Vector3(0, 0, 10), new Vector3(0, 0, 20), 1f);
+			CameraMgr.It.ChangeCamera("main", "moveto");
+			Host.RunSeconds(0.5f);
+			Near(new Vector3(5, 0, 5), cam.transform.position, 0.3f);
 		}
 
 		[Fact]

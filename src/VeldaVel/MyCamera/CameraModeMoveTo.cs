@@ -71,11 +71,11 @@ namespace VeldaVel.MyCamera
                 return;
             }
 
-            // Vector3.Slerp clamps t to 0..1, so once _fTime has passed the camera holds at the
+            // Vector3.Lerp clamps t to 0..1, so once _fTime has passed the camera holds at the
             // destination.
             float t = (Time.time - _fTimeStart) / _fTime;
-            Vector3 camPos = Vector3.Slerp(_vCamSrc, _vCamDst, t);
-            Vector3 lookAtPos = Vector3.Slerp(_vLookAtSrc, _vLookAtDst, t);
+            Vector3 camPos = Vector3.Lerp(_vCamSrc, _vCamDst, t);
+            Vector3 lookAtPos = Vector3.Lerp(_vLookAtSrc, _vLookAtDst, t);
 
             CameraImpl.SetCameraPosition(c, camPos);
             c.transform.LookAt(lookAtPos);
