@@ -32,12 +32,12 @@ namespace VeldaVel.MyCamera
 
         /// <summary>
         /// Both points are local to _space, so the camera follows its movement, rotation and scale.
-        /// Init must supply a non-null space before this runs.
+        /// Without a space (no Init, or the space was destroyed) the camera is left where it is.
         /// </summary>
         private void LookAt()
         {
             Camera c = _owner.camera;
-            if (c == null)
+            if (c == null || _space == null)
             {
                 return;
             }
