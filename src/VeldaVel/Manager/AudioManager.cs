@@ -99,9 +99,9 @@ namespace VeldaVel.Manager
 
 		/// <summary>
 		/// Loads the clip synchronously, so the sound starts before this returns; -1 if the clip is
-		/// missing.
+		/// missing. bMusic is set before it starts, so music gets the music volume and priority.
 		/// </summary>
-		public int DABPlayLoop( string soundName, float fVolume, Transform parent = null )
+		public int DABPlayLoop( string soundName, float fVolume, Transform parent = null, bool bMusic = false )
 		{
 			if ( parent == null ) {
 				parent = globalRoot;
@@ -119,7 +119,7 @@ namespace VeldaVel.Manager
 			SoundLoop sound = new SoundLoop();
 			sound.task = null;
 			sound.fVolume = fVolume;
-			sound.bMusic = false;
+			sound.bMusic = bMusic;
 			_dictSoundLoop[id] = sound;
 
 			taskPlayLoop( id, clip, fVolume, parent );
@@ -270,7 +270,7 @@ namespace VeldaVel.Manager
 				StopMusic();
 			}
 
-			_nMusicID = DABPlayLoop(music, 1.0f);
+			_nMusicID = DABPlayLoop(music, 1.0f, null, true);
 			SoundLoop sound; 
 			if (!_dictSoundLoop.TryGetValue (_nMusicID, out sound)) {
 				return ;
