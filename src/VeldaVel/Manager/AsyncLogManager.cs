@@ -6,7 +6,7 @@ namespace VeldaVel.Manager
 {
 	public class AsyncLogManager
 	{
-		private static AsyncLogManager _instance;
+		private static AsyncLogManager _instance = new AsyncLogManager();
 
 		private List<string> _logs = new List<string>();
 
@@ -38,12 +38,12 @@ namespace VeldaVel.Manager
 		/// </summary>
 		public bool Output(ref string ret)
 		{
-			if (_logs.Count == 0)
-			{
-				return false;
-			}
 			lock (_logs)
 			{
+				if (_logs.Count == 0)
+				{
+					return false;
+				}
 				ret = _logs[0];
 				_logs.RemoveAt(0);
 				return true;
