@@ -60,8 +60,13 @@ namespace Game.Tests
 			GameObject owner = new GameObject("owner");
 			SoundController ctrl = new SoundController();
 			ctrl.Init(owner);
+			int sources = GlobalRoot.globalSoundRoot.transform.childCount;
 			ctrl.PlayOnce("hit", 0.3f);
+			// A second one-shot asked for while the clip is still loading plays as well.
+			Host.RunFrames(1);
+			AudioManager.It.PlayOnce("hit", 1f);
 			Host.RunFrames(5);
+			Assert.Equal(sources + 2, GlobalRoot.globalSoundRoot.transform.childCount);
 			AudioSource src = Source("hit", false);
 			Assert.True(src.isPlaying);
 			Assert.Equal(0.3f, src.volume, 3);

@@ -429,8 +429,8 @@ namespace VeldaVel.Manager
 			SoundOnceObject sound = AllocOnceObject();
 
 			// A bundle that is already loaded is used synchronously; if the asset is missing the
-			// clip is null and the sound never plays.
-			if (bundleRes != null) {
+			// clip is null and the sound never plays. One still loading is waited for as a new load.
+			if (bundleRes != null && bundleRes.IsLoadOver()) {
 				AudioClip clip = null;
 				if (bundleRes.GetBundle() != null
 					&& bundleRes.GetBundle().GetAsset(fileName) != null)
