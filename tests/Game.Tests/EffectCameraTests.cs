@@ -189,12 +189,22 @@ namespace Game.Tests
 			CameraMgr.It.ChangeCamera("main", "rotateto");
 			Host.RunSeconds(0.6f);
 			Near(new Vector3(0, 0, -8), cam.transform.position);
+
+			// Between points that lie in different directions from the origin the move is straight.
+			cam.transform.position = new Vector3(10, 0, 0);
+			moveTo.Init(new Vector3(0, 0, 10), new Vector3(0, 0, 20), 1f);
+			CameraMgr.It.ChangeCamera("main", "moveto");
+			Host.RunSeconds(0.5f);
+			Near(new Vector3(5, 0, 5), cam.transform.position, 0.3f);
 		}
 
 		[Fact]
 		public void ShakeSwingsTheMainCameraBothWaysAndSettlesBack()
 		{
 			Host.Reset();
+			// Asked for with no main camera, a shake does nothing.
+			CameraMgr.It.SetSystemCamera("main", null);
+			CameraShakeMgr.It.SetShakeInfo(1f, 0.5f, 2f, 0f, 0f, 0f, 0f);
 			Camera cam = MainCamera();
 			StartDriver();
 			cam.transform.position = new Vector3(1, 2, 3);
@@ -223,6 +233,13 @@ namespace Game.Tests
 			Assert.True(min < -0.3f && max > 0.2f, "min " + min + " max " + max);
 			Assert.True(late < 0.15f);
 			Host.RunSeconds(0.2f);
+			Near(new Vector3(1, 2, 3), cam.transform.position);
+
+			// A new shake started mid-swing takes the old one's offset off the camera.
+			CameraShakeMgr.It.SetShakeInfo(1f, 0.5f, 2f, Mathf.PI / 2f, 0f, 0f, 0f);
+			Host.RunFrames(1);
+			CameraShakeMgr.It.SetShakeInfo(0.2f, 0f, 0f, 0f, 0.3f, 2f, 0f);
+			Host.RunSeconds(0.3f);
 			Near(new Vector3(1, 2, 3), cam.transform.position);
 		}
 
