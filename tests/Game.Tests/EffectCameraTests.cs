@@ -163,6 +163,24 @@ namespace Game.Tests
 			Near(new Vector3(0, 0, 7), target.GetEffectCtrl().FindLoopEffect(1).GetStartPos());
 		}
 
+		[Fact]
+		public void EffectObjectsBindWithoutAnOwnerAndAreDroppedWithTheirEffect()
+		{
+			Host.Reset();
+			StartDriver();
+			OnceEffect once = new OnceEffect();
+			once.fEffectScale = 2f;
+			Near(new Vector3(2, 2, 2), Hand(once).transform.localScale);
+
+			// The owner lets go of the effect while its object waits to be made.
+			OnceEffect late = Singleton<SimpleObjectPool>.It.Create<OnceEffect>();
+			late.InitAndAddRef();
+			new VeldaVel.Effect.DelayInitEffectResNotify(late).OnResNotify(new GameObject("late"));
+			late.Free();
+			Host.RunFrames(2);
+			Assert.Null(GameObject.Find("late(Clone)"));
+		}
+
 		// Job 16: camera modes move the system camera "main".
 		[Fact]
 		public void CameraModesMoveTheMainCamera()

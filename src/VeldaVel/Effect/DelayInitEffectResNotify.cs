@@ -35,9 +35,11 @@ namespace VeldaVel.Effect
 
         public void OnInstantiated(GameObject objRes)
         {
-            // Same rule as LoadEffectResNotify: a result of 0 skips binding.
+            // Same rule as LoadEffectResNotify: a result of 0 skips binding, and the object made
+            // meanwhile is destroyed.
             if (m_effect.Free() == 0)
             {
+                UnityEngine.Object.Destroy(objRes);
                 return;
             }
 
@@ -47,8 +49,9 @@ namespace VeldaVel.Effect
                 boe.effect = objRes;
                 boe.Bind();
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                Debug.LogException(e);
                 if (objRes != null)
                 {
                     UnityEngine.Object.Destroy(objRes);

@@ -38,10 +38,11 @@ namespace VeldaVel.Effect
                 boe.effect = objEffect;
                 boe.Bind();
             }
-            catch (Exception)
+            catch (Exception e)
             {
                 // If m_effect is not a BaseObjectEffect, boe is null and the call throws into
-                // here. Any instance already made is destroyed.
+                // here. The failure is logged and any instance already made is destroyed.
+                Debug.LogException(e);
                 if (objEffect != null)
                 {
                     UnityEngine.Object.Destroy(objEffect);

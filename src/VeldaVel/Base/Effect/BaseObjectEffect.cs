@@ -71,7 +71,7 @@ namespace VeldaVel.Base.Effect
 
         /// <summary>
         /// An explicit target layer wins over the owner's layer. With neither, the layer stays
-        /// unchanged. This expects m_ctrlOwner to be set.
+        /// unchanged, as it does for an effect with no owner controller.
         /// </summary>
         public void SetLayer()
         {
@@ -80,7 +80,7 @@ namespace VeldaVel.Base.Effect
             {
                 nLayer = nTargetLayer;
             }
-            else if (m_ctrlOwner.GetOwner() != null)
+            else if (m_ctrlOwner != null && m_ctrlOwner.GetOwner() != null)
             {
                 nLayer = m_ctrlOwner.GetOwner().transform.gameObject.layer;
             }
