@@ -49,7 +49,7 @@ namespace UnityEngine
 
     public sealed class Mesh : Object
     {
-        public Bounds bounds { get; }
+        public Bounds bounds { get; set; }
     }
 
     public sealed class MeshFilter : Component

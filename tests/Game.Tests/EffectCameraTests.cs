@@ -161,6 +161,19 @@ namespace Game.Tests
 			LineEffect line = caster.GetEffectCtrl().FindOnceEffect(1) as LineEffect;
 			Near(new Vector3(0, 0, 7), line.to.GetPos());
 			Near(new Vector3(0, 0, 7), target.GetEffectCtrl().FindLoopEffect(1).GetStartPos());
+			// A line model 2 long, set 1 ahead of its pivot, is stretched over the whole line.
+			GameObject obj = new GameObject("line");
+			GameObject model = new GameObject("model");
+			model.transform.parent = obj.transform;
+			model.transform.localPosition = new Vector3(0, 0, 1);
+			Bounds bounds = new Bounds();
+			bounds.SetMinMax(new Vector3(-0.5f, -0.5f, 0), new Vector3(0.5f, 0.5f, 2));
+			model.AddComponent<MeshRenderer>();
+			model.AddComponent<MeshFilter>().mesh.bounds = bounds;
+			line.effect = obj;
+			line.Bind();
+			Host.RunFrames(1);
+			Assert.Equal((line.to.GetPos() - line.from.GetPos()).magnitude / 2f, obj.transform.localScale.z, 3);
 		}
 
 		[Fact]

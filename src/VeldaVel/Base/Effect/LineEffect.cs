@@ -47,9 +47,9 @@ namespace VeldaVel.Base.Effect
 
             // 得到本体包围盒（根据长度等比自动生成长度）
             MeshRenderer[] renders = m_effect.GetComponentsInChildren<MeshRenderer>();
-            // A default Bounds sits at the origin with zero size, so the world origin is always
-            // inside the encapsulated box.
+            // The box starts from the first mesh found, so the world origin is not drawn into it.
             Bounds bndTotal = new Bounds();
+            bool bFirst = true;
             foreach (MeshRenderer render in renders)
             {
                 MeshFilter mf = render.GetComponent<MeshFilter>();
@@ -66,7 +66,15 @@ namespace VeldaVel.Base.Effect
                 max = mf.transform.localToWorldMatrix.MultiplyPoint(max);
                 bnd.SetMinMax(min, max);
 
-                bndTotal.Encapsulate(bnd);
+                if (bFirst)
+                {
+                    bndTotal = bnd;
+                    bFirst = false;
+                }
+                else
+                {
+                    bndTotal.Encapsulate(bnd);
+                }
             }
 
             // Full length along z; a flat or empty mesh set falls back to 1 to avoid dividing by
