@@ -30,8 +30,9 @@ namespace VeldaVel.Effect
             }
 
             // Free releases the reference taken in the constructor; when it returns 0 the load and
-            // instantiation are skipped entirely.
+            // instantiation are skipped entirely, as is instantiation when the prefab is missing.
             GameObject objectAsset = ResourcesMgr.It.LoadLocalPrefab(_path, eResLifeType.lifetype_delay) as GameObject;
+            if (objectAsset == null) { return; }
             GameObject obj = UnityEngine.Object.Instantiate(objectAsset) as GameObject;
 
             BaseObjectEffect bObj = _effect as BaseObjectEffect;

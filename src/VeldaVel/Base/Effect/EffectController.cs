@@ -514,8 +514,7 @@ namespace VeldaVel.Base.Effect
 		}
 		
 		/// <summary>
-		/// The nTargetLayer parameter is accepted but never read, so line effects always take their
-		/// layer from the mode.
+		/// An nTargetLayer other than -1 replaces the layer chosen by the mode.
 		/// </summary>
 		LineEffect CreateLineEffect(string strName, float fLife = 0f, int nTargetLayer = -1)
 		{
@@ -529,6 +528,8 @@ namespace VeldaVel.Base.Effect
 			lineEffect.InitEffect(this, AllocEffectID());
 			lineEffect.effect = null;
 			SetEffectLayer(lineEffect);
+			if (nTargetLayer != -1)
+				lineEffect.nTargetLayer = nTargetLayer;
 			// Line effects get their lifetime through SetLifeTime instead of the m_fLife field
 			// used by once effects.
 			lineEffect.SetLifeTime(fLife);
@@ -801,11 +802,13 @@ namespace VeldaVel.Base.Effect
 		}
 		
 		/// <summary>
-		/// This path checks neither _bEnabled nor the layer mode. The height defaults to 0.8.
+		/// This path does not apply the layer mode. The height defaults to 0.8.
 		/// </summary>
 		public FlyCurveEffect CreateFlyCurveEffect(string strName, float fSpeed)
 		{
 			if (string.IsNullOrEmpty(strName))
+				return null;
+			if (!_bEnabled)
 				return null;
 			FlyCurveEffect flyEffect = VeldaVel.Struct.Singleton<SimpleObjectPool>.It.Create<FlyCurveEffect>();
 			flyEffect.InitAndAddRef();

@@ -332,8 +332,11 @@ namespace VeldaVel.Base.Effect
 
             Vector3 vFinalPos = CaluPos(vTar);
             // The arc offset is added only to the output; _vPos stays on the straight line, so the
-            // arc never accumulates.
-            vFinalPos += GetHeiAxis() * CaluHei();
+            // arc never accumulates. A flight with no length has no arc.
+            if (_fTotalTime > 0)
+            {
+                vFinalPos += GetHeiAxis() * CaluHei();
+            }
 
             effect.position = vFinalPos;
             Vector3 orient = vFinalPos - _lastPos;
@@ -464,7 +467,11 @@ namespace VeldaVel.Base.Effect
             _fPast += Time.deltaTime;
 
             Vector3 vFinalPos = CaluPos(vTar);
-            vFinalPos += GetHeiAxis() * CaluHei();
+            // A flight with no length has no wave.
+            if (_fTotalTime > 0)
+            {
+                vFinalPos += GetHeiAxis() * CaluHei();
+            }
 
             effect.position = vFinalPos;
             Vector3 orient = vFinalPos - _lastPos;

@@ -93,12 +93,10 @@ namespace VeldaVel.Base.Effect
         }
 
         /// <summary>
-        /// Acts only when there is no Animation component and an effect object exists.
+        /// Acts only when an effect object exists, with or without an Animation component.
         /// </summary>
         void StopAllParticle()
         {
-            if (this.m_animation != null)
-                return;
             if (this.m_effect == null)
                 return;
             EffectManager.StopAllParticle(m_effect);

@@ -59,7 +59,11 @@ namespace VeldaVel.Base.Effect
             m_fStartSpeed = fV0;
             m_fTimePast = 0f;
 
-            m_vMoveDir = m_vMoveDir / fLen;
+            // A start already on the target keeps a zero direction, so the ball only sways.
+            if (fLen > 0)
+            {
+                m_vMoveDir = m_vMoveDir / fLen;
+            }
         }
 
         public override bool UpdatePosition()
