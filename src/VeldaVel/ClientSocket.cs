@@ -193,6 +193,8 @@ namespace VeldaVel
 
 				WSocket socket;
 				socket = CreateSocket(mIPType);
+				// Kept from the start, so a Close while connecting closes it and cancels its callback.
+				m_socket = socket;
 
 				IPEndPoint iep = new IPEndPoint(IPAddress.Parse(vNewServerIp), nPort);
 
@@ -233,6 +235,11 @@ namespace VeldaVel
         	{
 				Log( "ConnectCallBack Thread:" + Thread.CurrentThread.ManagedThreadId );
 				Log( "ConnectCallBack id:" + d.nID );
+				if( !m_asyncData.IsEqual(d) )
+				{
+				    Log( "Another socket ConnectCallBack" );
+				    return;
+				}
 
 				Log( "ConnectCallBack seg:1" );
 
@@ -243,8 +250,7 @@ namespace VeldaVel
 
 				Log( "ConnectCallBack seg:2" );
 
-				// m_socket is set only after EndConnect succeeds, so it stays null while
-				// connecting.
+				// m_socket already holds this socket, set by Connect.
 				m_socket = s;
 				m_eStatus = EStatus.eConnected;
 				
@@ -279,8 +285,8 @@ namespace VeldaVel
 					m_eventHandler.OnConnectFailed();
 				}
 
-				// A mismatched token means this socket was never stored in m_socket, so it is
-				// closed here.
+				// A mismatched token means a Close or a later Connect came while this callback ran,
+				// so its socket is closed here.
 				if( !m_asyncData.IsEqual(d) )
 				{
 					Log("close socket:" + s.Handle);

@@ -208,6 +208,49 @@ namespace Game.Tests
 			Assert.False(string.IsNullOrEmpty(net.LastError));
 		}
 
+		/// <summary>
+		/// A connect to a listener with a full backlog stays pending (its SYN is dropped and sent
+		/// again a second later). The socket then connects again, to the echo server, and the
+		/// first attempt is let in or refused: the new link must stay as it is.
+		/// </summary>
+		[Theory]
+		[InlineData(true)]
+		[InlineData(false)]
+		public void AStaleConnectAttemptLeavesTheNewLinkAlone(bool letIn)
+		{
+			TcpListener busy = new TcpListener(IPAddress.Loopback, 0);
+			busy.Start(1);
+			int busyPort = ((IPEndPoint)busy.LocalEndpoint).Port;
+			TcpClient fill1 = new TcpClient("127.0.0.1", busyPort), fill2 = new TcpClient("127.0.0.1", busyPort);
+			EchoServer server = new EchoServer(0);
+			server.Start();
+			Events ev = new Events();
+			ClientSocket cs = new ClientSocket(new ProtocolProviderWF(), ev);
+			try
+			{
+				Assert.True(cs.Connect("127.0.0.1", busyPort, "127.0.0.1", 843));
+				Assert.True(cs.IsConnecting);
+				Assert.True(cs.Connect("127.0.0.1", server.Port, "127.0.0.1", 843));
+				if (letIn) { busy.AcceptSocket().Close(); busy.AcceptSocket().Close(); } else busy.Stop();
+				for (int i = 0; i < 400; i++)
+				{
+					cs.CheckConnectState();
+					Thread.Sleep(5);
+				}
+				Assert.True(cs.IsConnected);
+				Assert.False(ev.Has("failed") || ev.Has("broken"));
+				Assert.False(letIn && busy.Pending());
+			}
+			finally
+			{
+				cs.Close();
+				fill1.Close();
+				fill2.Close();
+				busy.Stop();
+				server.Stop();
+			}
+		}
+
 		[Fact]
 		public void LengthShorterThanItsFieldClosesTheLink()
 		{
