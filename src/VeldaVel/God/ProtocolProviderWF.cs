@@ -33,6 +33,7 @@ namespace VeldaVel.God
             if (null == msg) { return false; }
 
             byte[] abyBuf = msg.GetBytes();
+            if (null == abyBuf) { return false; }
             return n.SendMsg(abyBuf, (uint)abyBuf.Length);
         }
 

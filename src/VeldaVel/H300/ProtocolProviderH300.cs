@@ -61,6 +61,7 @@ namespace VeldaVel.H300
             if (null == msg) { return false; }
 
             byte[] abyBuf = msg.GetBytes();
+            if (null == abyBuf) { return false; }
             return n.SendMsg(abyBuf, (uint)abyBuf.Length);
         }
 
