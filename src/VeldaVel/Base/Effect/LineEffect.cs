@@ -58,7 +58,7 @@ namespace VeldaVel.Base.Effect
                     continue;
                 }
 
-                Bounds bnd = mf.mesh.bounds;
+                Bounds bnd = mf.sharedMesh.bounds;
 
                 Vector3 min = bnd.min;
                 Vector3 max = bnd.max;
