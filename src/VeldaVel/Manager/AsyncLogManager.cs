@@ -14,10 +14,6 @@ namespace VeldaVel.Manager
 		{
 			get
 			{
-				if (_instance == null)
-				{
-					_instance = new AsyncLogManager();
-				}
 				return _instance;
 			}
 		}
