@@ -10,7 +10,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Movement and orders, fight and char states, real-time AI and round battle AI (jobs 6, 8, 10, 11).
+	/// Movement and orders, fight and char states, real-time AI and round battle AI.
 	/// </summary>
 	public class CharacterTests
 	{
@@ -56,7 +56,7 @@ namespace Game.Tests
 			Assert.True((expected - actual).magnitude <= tol, "expected " + expected + ", got " + actual);
 		}
 
-		// Job 6: an order goes through the operation controller to the core and the move controller;
+		// An order goes through the operation controller to the core and the move controller;
 		// an order given while frozen by a hit waits and is carried out after the freeze.
 		[Fact]
 		public void MoveOrderWalksThereAndWaitsOutAFreeze()
@@ -119,7 +119,7 @@ namespace Game.Tests
 			Near(new Vector3(0, 0, 3), c.transform.position, 0.1f);
 		}
 
-		// Job 8: a hit takes HP, reports it and freezes for 0.5 s; a deadly hit reports the death to
+		// A hit takes HP, reports it and freezes for 0.5 s; a deadly hit reports the death to
 		// the world and the owner. The role starts at 1000 of 1000.
 		[Fact]
 		public void HitsTakeHpAndDeathIsReported()
@@ -158,7 +158,7 @@ namespace Game.Tests
 			Assert.Equal(1000, role.GetFightCtrl().GetHPMax());
 		}
 
-		// Job 10: the idle AI finds the enemy, watches it and, as its speciality decides, traces it
+		// The idle AI finds the enemy, watches it and, as its speciality decides, traces it
 		// into attack range.
 		[Fact]
 		public void ArpgAiFindsWatchesAndTracesAnEnemy()
@@ -224,7 +224,7 @@ namespace Game.Tests
 			Assert.InRange(f.transform.position.z - 5f, 3.9f, 4.1f);
 		}
 
-		// Job 11: an attack order queued behind a round start runs at once: the fighter walks to melee
+		// An attack order queued behind a round start runs at once: the fighter walks to melee
 		// range, strikes the target (skill 1) and not a bystander, jumps back to its battle position
 		// and waits again.
 		[Fact]

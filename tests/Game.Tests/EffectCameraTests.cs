@@ -52,7 +52,7 @@ namespace Game.Tests
 			Time.timeScale = 1f;
 		}
 
-		// Job 13: a fly effect from the global controller flies to its target, calls back and is released.
+		// A fly effect from the global controller flies to its target, calls back and is released.
 		[Fact]
 		public void FlyEffectReachesItsTargetAndCallsBack()
 		{
@@ -194,7 +194,7 @@ namespace Game.Tests
 			Assert.Null(GameObject.Find("late(Clone)"));
 		}
 
-		// Job 16: camera modes move the system camera "main".
+		// Camera modes move the system camera "main".
 		[Fact]
 		public void CameraModesMoveTheMainCamera()
 		{
@@ -310,7 +310,7 @@ namespace Game.Tests
 			Near(Vector3.forward, cam.transform.forward);
 		}
 
-		// Job 15: scene parameters and the camera look-at and align calls.
+		// Scene parameters and the camera look-at and align calls.
 		[Fact]
 		public void SceneControllerParamsAndCameraCalls()
 		{

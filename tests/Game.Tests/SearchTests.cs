@@ -25,7 +25,7 @@ namespace Game.Tests
 			return l;
 		}
 
-		// Job 9: the AI's search finds the nearest live enemy inside its range.
+		// The AI's search finds the nearest live enemy inside its range.
 		[Fact]
 		public void NearestLiveEnemyInRangeIsFound()
 		{
