@@ -44,7 +44,7 @@ namespace Avatar
                     l.Add(null);
                     continue;
                 }
-                GameObject meshGo = ((UnityEngine.Object)UnityEngine.Object.Instantiate(mesh)) as GameObject;
+                GameObject meshGo = UnityEngine.Object.Instantiate(mesh) as GameObject;
                 _listSkins.Add(meshGo);
 
                 l.Add((SkinnedMeshRenderer)meshGo.renderer);
