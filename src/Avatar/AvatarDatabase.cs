@@ -127,9 +127,7 @@ namespace Avatar
         /// </summary>
         public void RandomAvatar(Avatar a)
         {
-            int iIndex = _iAvatarIndex;
-            AvatarData data = null;
-            data = GetAvatarData(iIndex);
+            AvatarData data = GetAvatarData(_iAvatarIndex);
             if (null == data)
             {
                 return;
@@ -137,7 +135,6 @@ namespace Avatar
 
             a.LoadSkeleton(data.GetSkeletonFile());
             data.RandomAvatar(a);
-            _iAvatarIndex = iIndex;
             _curData = data;
         }
 
