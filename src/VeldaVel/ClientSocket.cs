@@ -31,7 +31,7 @@ namespace VeldaVel
 
 		bool m_bSending = false;
 
-		object m_bToLockSending = new object();
+		object m_sendLock = new object();
 
 		private Queue<byte[]> m_quMsgWaitSend = new Queue<byte[]>();
 		string m_strLastError;
@@ -390,7 +390,7 @@ namespace VeldaVel
                 return false;
             }
 
-            lock( m_bToLockSending )
+            lock( m_sendLock )
 			{
 	            return implSendMsg( byData, uLength );
 			}
@@ -446,7 +446,7 @@ namespace VeldaVel
 
 		private void SendMsgCallBack( System.IAsyncResult ar )
 		{
-			lock( m_bToLockSending )
+			lock( m_sendLock )
 			{
 	            implSendMsgCallBack( ar );
 			}
@@ -475,7 +475,7 @@ namespace VeldaVel
 				// values to see whether the link is still moving data.
 				IncAliveSerial();
 				
-                // This is cleared under m_bToLockSending, the same lock SendMsg holds, so a new
+                // This is cleared under m_sendLock, the same lock SendMsg holds, so a new
                 // packet cannot slip in between this and ContinueSend.
                 m_bSending = false;
                 ContinueSend();
