@@ -99,10 +99,9 @@ namespace VeldaVel
         }
         public void HandleMsg(byte[] byMsg)
         {
-            List<MsgMapDelegate> _tmplist = _handlers;
             // Add, remove and dispatch lock the same list object, so another thread's changes wait
             // for a dispatch in progress.
-            lock (_tmplist)
+            lock (_handlers)
             {
                 // Count is read on every pass. The lock is re-entrant, so a handler that binds or
                 // unbinds this type on the same thread changes which later handlers run.
@@ -126,8 +125,7 @@ namespace VeldaVel
 
         public void AddHandler(MsgMapDelegate handler)
         {
-            List<MsgMapDelegate> _tmplist = _handlers;
-            lock (_tmplist)
+            lock (_handlers)
             {
                 if (_handlers.Contains(handler))
                 {
@@ -138,8 +136,7 @@ namespace VeldaVel
         }
         public void RemoveHandler(MsgMapDelegate handler)
         {
-            List<MsgMapDelegate> _tmplist = _handlers;
-            lock (_tmplist)
+            lock (_handlers)
             {
                 if (!_handlers.Contains(handler))
                 {
