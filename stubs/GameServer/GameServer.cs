@@ -1,4 +1,4 @@
-// Stand-in for the game server (not the real one): a small loopback TCP program for the network job.
+// Stand-in for the game server (not the real one): a small loopback TCP program.
 // It listens on 127.0.0.1 on the port given on its command line and sends back every byte each client
 // sends it, unchanged, until that client closes. Start: dotnet run --project stubs/GameServer -- <port>
 using System;
