@@ -507,7 +507,7 @@ namespace VeldaVel.Base.Effect
 		{
 			if (!_bEnabled)
 				return;
-			BaseEffect eff = PlayOnceEffectAtPos(strName, vStartPos, fLife, 8);
+			BaseEffect eff = PlayOnceEffectAtPos(strName, vStartPos, fLife, NGUIDefine.NGUI_Layer);
 			if (eff == null)
 				return;
 			eff.bUIEffect = true;
@@ -790,7 +790,7 @@ namespace VeldaVel.Base.Effect
 			flyEffect.InitEffect(this, AllocEffectID());
 			flyEffect.m_fTarCostTime = fTarCostTime;
 			flyEffect.m_fWaveOffset = fXOffset;
-			flyEffect.nTargetLayer  = 9;
+			flyEffect.nTargetLayer  = NGUIDefine.NGUI_Particle_Layer;
 			m_listOnce.Add(flyEffect);
 			NormalPosProvider posProvider = new NormalPosProvider();
 			posProvider.vPos = vStart;
