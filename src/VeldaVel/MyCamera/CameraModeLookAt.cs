@@ -69,13 +69,11 @@ namespace VeldaVel.MyCamera
 				return ;
 			}
 
-			Vector3 vForward = _vForward;
-
 			Quaternion qEuler = Quaternion.Euler( _vEuler.x, _vEuler.y, _vEuler.z);
 			Matrix4x4 mat = new Matrix4x4();
 			mat.SetTRS( Vector3.zero, qEuler, Vector3.one);
 
-			Vector3 vDir = mat.MultiplyPoint3x4( vForward );
+			Vector3 vDir = mat.MultiplyPoint3x4( _vForward );
 			Vector3 vCen = _vTarget;
 
 			Vector3 vTo = vCen + vDir * _fDist;

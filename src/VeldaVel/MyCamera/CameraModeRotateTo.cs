@@ -96,9 +96,8 @@ namespace VeldaVel.MyCamera
 
             // The offsets scale with the length of _vLookAtForward.
             Vector3 vPos = vLookAt + _vLookAtForward * fDetaFwd + _vLookAtRight * fDetaRight + Vector3.up * fDetaY;
-            Vector3 vNewPos = vPos;
 
-            CameraImpl.SetCameraPosition(c, vNewPos);
+            CameraImpl.SetCameraPosition(c, vPos);
             c.transform.LookAt(vLookAt);
         }
 
