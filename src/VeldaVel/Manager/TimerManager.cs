@@ -10,7 +10,7 @@ namespace VeldaVel.Manager
 	    /// long.MaxValue marks an invalid ID. Comparison is by value, so any TimerID built from
 	    /// long.MaxValue equals this one.
 	    /// </summary>
-	    public static readonly TimerID INVALID_VALUE = new TimerID(0x7FFFFFFFFFFFFFFF);
+	    public static readonly TimerID INVALID_VALUE = new TimerID(long.MaxValue);
 
         public TimerID(long identifier)
 	    {
