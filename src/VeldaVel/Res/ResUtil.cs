@@ -111,8 +111,7 @@ namespace VeldaVel.Res
                 // Read errors throw here (LoadTextFile would turn them into empty text), so an
                 // unreadable file gives false.
                 string content = rawLoadTextFile(filePath);
-                bool tempret = ParseConfigText(content, callback, userData);
-                return tempret;
+                return ParseConfigText(content, callback, userData);
             }
             catch(Exception ex)
             {
