@@ -393,11 +393,10 @@ namespace VeldaVel.Base.AI
 
         public void MeleeAttackTarget(object skillID, GameChar cTarget)
         {
-            GameChar charTar = cTarget;
-            if (charTar == null)
+            if (cTarget == null)
                 return;
 
-            m_charTarget = charTar;
+            m_charTarget = cTarget;
             _skillID = skillID;
 
             ChangeState(AIState.enumAIState.RAIState_MeleeTraceTarget);
@@ -405,11 +404,10 @@ namespace VeldaVel.Base.AI
 
         public void StayAttackTarget(object skillID, GameChar cTarget)
         {
-            GameChar charTar = cTarget;
-            if (charTar == null)
+            if (cTarget == null)
                 return;
 
-            m_charTarget = charTar;
+            m_charTarget = cTarget;
             _skillID = skillID;
 
             ChangeState(AIState.enumAIState.RAIState_AttackTarget);
