@@ -227,7 +227,7 @@ namespace VeldaVel.Base.AI
             // ordered move.
             ClearAttackTarget();
 
-            // SetMoveTo runs on the new state instance. If the state was already MoveTo,
+            // MoveTo runs on the new state instance. If the state was already MoveTo,
             // ChangeState returns early and the existing instance gets the new point.
             ChangeState(AIState.enumAIState.AIState_MoveTo);
             AIStateMoveTo AMState = m_aiState as AIStateMoveTo;
