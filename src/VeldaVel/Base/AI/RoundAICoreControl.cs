@@ -227,7 +227,7 @@ namespace VeldaVel.Base.AI
             // ordered move.
             ClearAttackTarget();
 
-            // SetMoveTo runs on the new state instance. If the state was already MoveTo,
+            // MoveTo runs on the new state instance. If the state was already MoveTo,
             // ChangeState returns early and the existing instance gets the new point.
             ChangeState(AIState.enumAIState.AIState_MoveTo);
             AIStateMoveTo AMState = m_aiState as AIStateMoveTo;
@@ -393,11 +393,10 @@ namespace VeldaVel.Base.AI
 
         public void MeleeAttackTarget(object skillID, GameChar cTarget)
         {
-            GameChar charTar = cTarget;
-            if (charTar == null)
+            if (cTarget == null)
                 return;
 
-            m_charTarget = charTar;
+            m_charTarget = cTarget;
             _skillID = skillID;
 
             ChangeState(AIState.enumAIState.RAIState_MeleeTraceTarget);
@@ -405,11 +404,10 @@ namespace VeldaVel.Base.AI
 
         public void StayAttackTarget(object skillID, GameChar cTarget)
         {
-            GameChar charTar = cTarget;
-            if (charTar == null)
+            if (cTarget == null)
                 return;
 
-            m_charTarget = charTar;
+            m_charTarget = cTarget;
             _skillID = skillID;
 
             ChangeState(AIState.enumAIState.RAIState_AttackTarget);
