@@ -89,17 +89,17 @@ namespace VeldaVel.Char {
         #region 自定义节点
 
         /// <summary>
-        /// Create must run before AttackNode so that node.transform exists and can be recorded in
+        /// Create must run before AttachNode so that node.transform exists and can be recorded in
         /// the table.
         /// </summary>
         public void AddCustomNode( CustomNode node ) {
             _customs.Add( node );
             node.Create( _owner );
 
-            AttackNode( node );
+            AttachNode( node );
         }
 
-        void AttackNode( CustomNode node ) {
+        void AttachNode( CustomNode node ) {
             if( node == null ) {
                 return;
             }
@@ -116,7 +116,7 @@ namespace VeldaVel.Char {
         void ReAttachCustoms() {
             for( int i = 0; i < _customs.Count; i++ ) {
                 CustomNode node = _customs[ i ];
-                AttackNode( node );
+                AttachNode( node );
             }
         }
 
