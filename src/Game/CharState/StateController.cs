@@ -34,11 +34,11 @@ namespace Game.CharState
 		/// <summary>
 		/// Six slots, one per state index.
 		/// </summary>
-		protected StateRef[] m_states = new StateRef[6];
+		protected StateRef[] m_states = new StateRef[(int)enumCharState.CharState_Max];
 
 		public StateController()
 		{
-			for ( int i = 0; i < 6; ++i )
+			for ( int i = 0; i < (int)enumCharState.CharState_Max; ++i )
 			{
 				m_states[i] = new StateRef();
 			}
