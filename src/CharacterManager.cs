@@ -76,7 +76,6 @@ public class CharacterManager
     public GameChar[] SearchTargets(GameChar cCenter, Vector3 vCenter, float fRadiusHori, float fHeightVert,
         GameCharComparer compare = null)
     {
-        Vector3 vCen = vCenter;
         List<GameChar> lst = new List<GameChar>();
         int i;
         for (i = 0; i < m_listChar.Count; i++)
@@ -92,7 +91,7 @@ public class CharacterManager
             {
                 continue;
             }
-            Vector3 v = c.transform.position - vCen;
+            Vector3 v = c.transform.position - vCenter;
             // The vertical band is inclusive, so a height difference of exactly fHeightVert
             // passes.
             if (v.y > fHeightVert || v.y < -fHeightVert)

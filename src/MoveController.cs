@@ -99,9 +99,8 @@ public class MoveController
     /// <returns></returns>
 	public bool IsMoving()
 	{
-		bool b = true;
 		// Reports true while either path points remain or an around-move is active.
-		return m_listTarget.Count > 0 || m_bAroundMoving == b;
+		return m_listTarget.Count > 0 || m_bAroundMoving;
 	}
 
     /// <summary>

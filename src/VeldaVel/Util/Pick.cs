@@ -39,7 +39,6 @@ namespace VeldaVel.Util
 
 		public static Vector3 RayCast( Vector3 vSrc, Vector3 vDst )
 		{
-			Vector3 pSrc = vSrc;
 			// Casting only over the segment length means hits beyond the destination are ignored.
 			Vector3 pDir = vDst - vSrc;
 			
@@ -52,7 +51,7 @@ namespace VeldaVel.Util
 			
 			pDir = pDir / dist;
 			
-			Ray ray = new Ray( pSrc, pDir );
+			Ray ray = new Ray( vSrc, pDir );
 			
 			RaycastHit rayHit;
 			if ( Physics.Raycast( ray, out rayHit, dist ) )

@@ -22,19 +22,17 @@ namespace VeldaVel.Util
 			
 			Vector3 vDir = vTargetPos - vMyPos;
 			
-			Vector3 dir = vDir;
 			// A zero direction would make LookRotation invalid, so no turn happens.
-			if ( dir.sqrMagnitude == 0 )
+			if ( vDir.sqrMagnitude == 0 )
 			{
 				return;
 			}
 			
-			Transform tran = owner;
 			// Slerp with factor 5 times deltaTime eases toward the target; a frame of 0.2s or
 			// longer snaps fully.
-			tran.rotation = Quaternion.Slerp( tran.rotation, Quaternion.LookRotation( dir ), const_fRotSpeed * Time.deltaTime );
+			owner.rotation = Quaternion.Slerp( owner.rotation, Quaternion.LookRotation( vDir ), const_fRotSpeed * Time.deltaTime );
 			// Pitch and roll are zeroed so the character turns only about the vertical axis.
-			tran.eulerAngles = new Vector3( 0, tran.eulerAngles.y, 0 );
+			owner.eulerAngles = new Vector3( 0, owner.eulerAngles.y, 0 );
 		}
 
         public static float Atan( float x, float z )
