@@ -4,8 +4,8 @@ namespace UnityEngine
     public static class Mathf
     {
         public const float PI = (float)System.Math.PI;
-        internal const float Deg2Rad = PI / 180f;
-        internal const float Rad2Deg = 180f / PI;
+        public const float Deg2Rad = PI / 180f;
+        public const float Rad2Deg = 57.29578f;
 
         public static float Sin(float f) { return (float)System.Math.Sin(f); }
         public static float Cos(float f) { return (float)System.Math.Cos(f); }

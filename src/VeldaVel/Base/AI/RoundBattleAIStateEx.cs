@@ -60,11 +60,11 @@ namespace VeldaVel.Base.AI
             if (aiCore.GetAttackTarget() == null)
                 return;
             // The config angle is in radians; the angles here are in degrees.
-            float fAngle = Game.GameCharCfg.GetEnemyForwardAngel() * 57.29578f;
-            // The direction from the target to the owner. Atan2 times 57.29578 gives degrees,
+            float fAngle = Game.GameCharCfg.GetEnemyForwardAngel() * Mathf.Rad2Deg;
+            // The direction from the target to the owner. Atan2 times Rad2Deg gives degrees,
             // wrapped into 0 to 360.
             Vector3 vTarGameCharPos = aiCore.GetOwner().transform.position - aiCore.GetAttackTarget().transform.position;
-            float angleTarget = Mathf.Atan2(vTarGameCharPos.z, vTarGameCharPos.x) * 57.29578f;
+            float angleTarget = Mathf.Atan2(vTarGameCharPos.z, vTarGameCharPos.x) * Mathf.Rad2Deg;
             while (angleTarget > 360)
             {
                 angleTarget -= 360;
@@ -115,9 +115,9 @@ namespace VeldaVel.Base.AI
                 angleDelt += 360;
             }
 
-            // The shift is converted to radians (0.017453292 per degree), as MoveAroundTarget
+            // The shift is converted to radians, as MoveAroundTarget
             // expects.
-            aiCore.GetMoveCtrl().MoveAroundTarget(aiCore.GetAttackTarget(), 0.0f, angleDelt * 0.017453292f);
+            aiCore.GetMoveCtrl().MoveAroundTarget(aiCore.GetAttackTarget(), 0.0f, angleDelt * Mathf.Deg2Rad);
         }
     }
 
