@@ -23,7 +23,7 @@ namespace VeldaVel.TEvent {
 		/// the same attribute names back.
 		/// </summary>
 		public void SaveToXml(XmlDocument doc, XmlNode parent) {
-			XmlElement node = doc.CreateElement(GetTypeName()) as XmlElement;
+			XmlElement node = doc.CreateElement(GetTypeName());
 			node.SetAttribute("objectName", objectName);
 			node.SetAttribute("funcName", funcName);
 			parent.AppendChild(node);

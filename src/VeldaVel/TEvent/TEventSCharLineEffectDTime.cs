@@ -64,7 +64,7 @@ namespace VeldaVel.TEvent
         /// <param name="parent"></param>
         public void SaveToXml(XmlDocument doc, XmlNode parent)
         {
-            XmlElement xml = doc.CreateElement((this as ITEvent).GetTypeName());
+            XmlElement xml = doc.CreateElement(this.GetTypeName());
             // The field is gamechar but the attribute key is "char"; LoadFromXml must read the
             // same key.
             xml.SetAttribute("char", this.gamechar);

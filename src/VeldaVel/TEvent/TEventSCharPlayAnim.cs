@@ -46,7 +46,7 @@ namespace VeldaVel.TEvent
         /// <param name="parent"></param>
         public void SaveToXml(XmlDocument doc, XmlNode parent)
         {
-            XmlElement xml = doc.CreateElement((this as ITEvent).GetTypeName());
+            XmlElement xml = doc.CreateElement(this.GetTypeName());
             xml.SetAttribute("target", this.target);
             xml.SetAttribute("anim", this.anim);
 
