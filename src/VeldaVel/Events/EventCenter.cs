@@ -21,27 +21,27 @@ namespace VeldaVel.Events
 			// retrying if another thread changed it after the read.
 			add
 			{
-				EventDelegate eventDelegate = handlersWrap_;
-				EventDelegate eventDelegate2;
+				EventDelegate current = handlersWrap_;
+				EventDelegate original;
 				do
 				{
-					eventDelegate2 = eventDelegate;
-					eventDelegate = Interlocked.CompareExchange(ref handlersWrap_
-						, (EventDelegate)Delegate.Combine(eventDelegate2, value), eventDelegate);
+					original = current;
+					current = Interlocked.CompareExchange(ref handlersWrap_
+						, (EventDelegate)Delegate.Combine(original, value), current);
 				}
-				while ((Delegate)eventDelegate != (Delegate)eventDelegate2);
+				while (current != original);
 			}
 			remove
 			{
-				EventDelegate eventDelegate = handlersWrap_;
-				EventDelegate eventDelegate2;
+				EventDelegate current = handlersWrap_;
+				EventDelegate original;
 				do
 				{
-					eventDelegate2 = eventDelegate;
-					eventDelegate = Interlocked.CompareExchange(ref handlersWrap_
-						, (EventDelegate)Delegate.Remove(eventDelegate2, value), eventDelegate);
+					original = current;
+					current = Interlocked.CompareExchange(ref handlersWrap_
+						, (EventDelegate)Delegate.Remove(original, value), current);
 				}
-				while ((Delegate)eventDelegate != (Delegate)eventDelegate2);
+				while (current != original);
 			}
 		}
 
