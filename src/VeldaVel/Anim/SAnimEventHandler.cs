@@ -103,7 +103,6 @@ namespace VeldaVel.Anim
             {
                 return;
             }
-            SACGameChar con = sa.GetCon() as SACGameChar;
             // Camera switching goes through the global CameraMgr and does not use the character.
             CameraMgr.It.ChangeCamera(evet.camera, evet.mode);
         }

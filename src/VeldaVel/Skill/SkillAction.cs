@@ -185,10 +185,7 @@ namespace VeldaVel.Skill
 
             for (int i = 0; i < arr.Length; ++i)
             {
-                int iDamage = arr[i].GetFightCtrl().BeAttack(skill.GetChar().GetFightCtrl());
-
-                Vector3 vPos = arr[i].transform.position;
-                vPos.y += 1.0f;
+                arr[i].GetFightCtrl().BeAttack(skill.GetChar().GetFightCtrl());
 
                 GameChar cTarget = arr[i];
                 // Every target hit plays the "hit" effect on its "Bip01" node.
@@ -273,7 +270,6 @@ namespace VeldaVel.Skill
 
         public override void Start(Skill skill)
         {
-            GameChar cChar = skill.GetChar();
             m_iEffectID = skill.GetChar().GetEffectCtrl().PlayLoopEffect(m_strEffect, m_strBind);
         }
 
