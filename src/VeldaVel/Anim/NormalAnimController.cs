@@ -54,7 +54,7 @@ namespace VeldaVel.Anim
 
             // A positive fTime stretches the clip to last fTime: a 2 s clip with fTime 0.5 plays
             // at speed 4. Otherwise the clip plays once at normal speed.
-            if (fTime > 0.0f && fTime > 0.0f)
+            if (fTime > 0.0f)
             {
                 state.speed = state.length / fTime;
                 _fOnceAnimLife = fTime;
