@@ -81,11 +81,11 @@ namespace VeldaVel.Anim
             // camera slot is overwritten on every call.
             if (mode == 0 || mode == 2)
             {
-                Struct.Singleton<CameraMgr>.It.GetCamera("coolpose").camera = Struct.Singleton<SceneController>.It.GetParam("coolpose_camera") as UnityEngine.Camera;
+                Struct.Singleton<CameraMgr>.It.GetCamera("coolpose").camera = Struct.Singleton<SceneController>.It.GetParam(SceneParamDefine.sceneparam_coolpose_camera) as UnityEngine.Camera;
             }
             else
             {
-                Struct.Singleton<CameraMgr>.It.GetCamera("coolpose").camera = Struct.Singleton<SceneController>.It.GetParam("skillcoolpose_camera") as UnityEngine.Camera;
+                Struct.Singleton<CameraMgr>.It.GetCamera("coolpose").camera = Struct.Singleton<SceneController>.It.GetParam(SceneParamDefine.sceneparam_skillcoolpose_camera) as UnityEngine.Camera;
             }
             UnityEngine.Camera cam = Struct.Singleton<CameraMgr>.It.GetCamera("coolpose").camera;
             if (cam == null)
@@ -159,7 +159,7 @@ namespace VeldaVel.Anim
 
         public void Char_CoolPoseBorder(string message)
         {
-            GameObject sides = Struct.Singleton<SceneController>.It.GetParam("coolpose_sides") as GameObject;
+            GameObject sides = Struct.Singleton<SceneController>.It.GetParam(SceneParamDefine.sceneparam_coolpose_side) as GameObject;
             if (sides != null)
             {
                 // Missing receivers on the object are tolerated.
