@@ -176,7 +176,7 @@ namespace VeldaVel.Anim
             }
             // Layer 10 adds the char to the cool-pose view and layer 11 removes it; these two
             // numbers must stay paired with the camera's culling setup.
-            c.SetLayer(10);
+            c.SetLayer((int)Define.enumLayerDefine.Layer_CoolPose);
         }
 
         public void Char_CPRemoveChar(string name)
@@ -186,7 +186,7 @@ namespace VeldaVel.Anim
             {
                 return;
             }
-            c.SetLayer(11);
+            c.SetLayer((int)Define.enumLayerDefine.Layer_Player);
         }
 
         public void Object_SendMessage(string objectName, string funcName)

@@ -317,14 +317,14 @@ namespace VeldaVel.Scene
                 return ;
             // Layer 10 takes the character into the close-up shot and layer 11 takes it out; both
             // are layer numbers set in the Unity project.
-            gc.SetLayer(10);
+            gc.SetLayer((int)Define.enumLayerDefine.Layer_CoolPose);
         }
         public void CPRemoveChar(string name)
         {
             GameChar gc = Singleton<SceneController>.It.GetParam(name) as GameChar;
             if (gc == null)
                 return;
-            gc.SetLayer(11);
+            gc.SetLayer((int)Define.enumLayerDefine.Layer_Player);
 
         }
 
