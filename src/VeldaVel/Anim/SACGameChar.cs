@@ -81,11 +81,11 @@ namespace VeldaVel.Anim
             // camera slot is overwritten on every call.
             if (mode == 0 || mode == 2)
             {
-                Struct.Singleton<CameraMgr>.It.GetCamera("coolpose").camera = Struct.Singleton<SceneController>.It.GetParam("coolpose_camera") as UnityEngine.Camera;
+                Struct.Singleton<CameraMgr>.It.GetCamera("coolpose").camera = Struct.Singleton<SceneController>.It.GetParam(SceneParamDefine.sceneparam_coolpose_camera) as UnityEngine.Camera;
             }
             else
             {
-                Struct.Singleton<CameraMgr>.It.GetCamera("coolpose").camera = Struct.Singleton<SceneController>.It.GetParam("skillcoolpose_camera") as UnityEngine.Camera;
+                Struct.Singleton<CameraMgr>.It.GetCamera("coolpose").camera = Struct.Singleton<SceneController>.It.GetParam(SceneParamDefine.sceneparam_skillcoolpose_camera) as UnityEngine.Camera;
             }
             UnityEngine.Camera cam = Struct.Singleton<CameraMgr>.It.GetCamera("coolpose").camera;
             if (cam == null)
@@ -159,7 +159,7 @@ namespace VeldaVel.Anim
 
         public void Char_CoolPoseBorder(string message)
         {
-            GameObject sides = Struct.Singleton<SceneController>.It.GetParam("coolpose_sides") as GameObject;
+            GameObject sides = Struct.Singleton<SceneController>.It.GetParam(SceneParamDefine.sceneparam_coolpose_side) as GameObject;
             if (sides != null)
             {
                 // Missing receivers on the object are tolerated.
@@ -176,7 +176,7 @@ namespace VeldaVel.Anim
             }
             // Layer 10 adds the char to the cool-pose view and layer 11 removes it; these two
             // numbers must stay paired with the camera's culling setup.
-            c.SetLayer(10);
+            c.SetLayer((int)Define.enumLayerDefine.Layer_CoolPose);
         }
 
         public void Char_CPRemoveChar(string name)
@@ -186,7 +186,7 @@ namespace VeldaVel.Anim
             {
                 return;
             }
-            c.SetLayer(11);
+            c.SetLayer((int)Define.enumLayerDefine.Layer_Player);
         }
 
         public void Object_SendMessage(string objectName, string funcName)
